@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PersistentObject : MonoBehaviour {
+
+	void Awake () {
+		// Passing the component keeps its whole GameObject alive across scene loads.
+		DontDestroyOnLoad (this);
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class RandomFrame : MonoBehaviour {
+	protected	tk2dAnimatedSprite	sprite;
+	// Use this for initialization
+	void Start () {
+		sprite = GetComponent<tk2dAnimatedSprite> ();
+		// The integer Random.Range excludes its maximum, so f indexes a frame of the current clip.
+		int f = Random.Range(0,sprite.anim.clips[sprite.clipId].frames.Length);
+		sprite.SwitchCollectionAndSprite(sprite.anim.clips[sprite.clipId].frames[f].spriteCollection,sprite.anim.clips[sprite.clipId].frames[f].spriteId);
+		}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

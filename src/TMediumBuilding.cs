@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Destructible medium building; physics stays off after recycling.
+/// </summary>
+public class TMediumBuilding : TUnit
+{
+    public TMediumBuilding()
+    {
+    }
+    
+    public override void TAwake()
+    {
+        base.TAwake();
+    }
+    
+    public override void recycle()
+    {
+        base.recycle();
+        
+        this.physicsScript.physicsEnabled = false;
+    }
+    
+    public override void TUpdate()
+    {
+        base.TUpdate();
+    }
+
+    public override TUnitData getUnitData()
+    {
+        // Reads the shared stats from UnitDataManager.
+        return GameObject.Find("UnitDataManager").GetComponent<TUnitDataManager>().mediumBuildingData;
+    }
+}
