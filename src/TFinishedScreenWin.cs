@@ -428,23 +428,23 @@ public class TFinishedScreenWin : MonoBehaviour {
 		// even if the player leaves early. fTotalDNA must already be computed at this point.
 		saveData();
 		
-		finalScoreSound = ((GameObject)PoolManager.Pools["SpawningPool"].Spawn(finalScoreSoundPrefab.transform)).audio;
+		finalScoreSound = PoolManager.Pools["SpawningPool"].Spawn(finalScoreSoundPrefab.transform).audio;
 		finalScoreSound.transform.parent = transform;
 		finalScoreSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
 		
-		crackedCristalSound = ((GameObject)PoolManager.Pools["SpawningPool"].Spawn(crackedCristalSoundPrefab.transform)).audio;
+		crackedCristalSound = PoolManager.Pools["SpawningPool"].Spawn(crackedCristalSoundPrefab.transform).audio;
 		crackedCristalSound.transform.parent = transform;
 		crackedCristalSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
 		
-		explosionSound = ((GameObject)PoolManager.Pools["SpawningPool"].Spawn(explosionSoundPrefab.transform)).audio;
+		explosionSound = PoolManager.Pools["SpawningPool"].Spawn(explosionSoundPrefab.transform).audio;
 		explosionSound.transform.parent = transform;
 		explosionSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
 	
-		fanfareSound = ((GameObject)PoolManager.Pools["SpawningPool"].Spawn(fanfareSoundPrefab.transform)).audio;
+		fanfareSound = PoolManager.Pools["SpawningPool"].Spawn(fanfareSoundPrefab.transform).audio;
 		fanfareSound.transform.parent = transform;
 		fanfareSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
 		
-		fanfareEndSound = ((GameObject)PoolManager.Pools["SpawningPool"].Spawn(fanfareEndSoundPrefab.transform)).audio;
+		fanfareEndSound = PoolManager.Pools["SpawningPool"].Spawn(fanfareEndSoundPrefab.transform).audio;
 		fanfareEndSound.transform.parent = transform;
 		fanfareEndSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
 

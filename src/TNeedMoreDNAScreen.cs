@@ -19,7 +19,7 @@ public class TNeedMoreDNAScreen : MonoBehaviour
 	protected GameObject BuyButton;	
 	protected GameObject TapjoyButton;
 	
-	protected TSubMessageScreen messageScreenScript;
+	protected TMessageScreen messageScreenScript;
 
 	protected tk2dButton BackButtonBuyScreenScript;
 	protected tk2dButton BuyButtonScript;	
@@ -51,7 +51,7 @@ public class TNeedMoreDNAScreen : MonoBehaviour
 		processingOverlay = TUtils.findChild(gameObject,"ProcessingOverlay");	
 		OverlayText = TUtils.findChild(gameObject,"OverlayMainText").GetComponent<tk2dTextMesh>();
 		
-		messageScreenScript = TUtils.findChild(gameObject,"MessageScreenNMDNA").GetComponent<TSubMessageScreen>();
+		messageScreenScript = TUtils.findChild(gameObject,"MessageScreenNMDNA").GetComponent<TMessageScreen>();
 		
 		OverlayScreen = TUtils.findChild(gameObject,"OverlayScreen");
 		BuyButton = TUtils.findChild(gameObject,"BuyButton");

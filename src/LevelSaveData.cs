@@ -1,0 +1,7 @@
+/// <summary>
+/// Saved progress for one level.
+/// </summary>
+public class LevelSaveData : CommonSaveData
+{
+	public bool perfect;
+}
