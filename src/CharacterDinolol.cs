@@ -101,7 +101,7 @@ public class CharacterDinolol : TCharacter {
 		base.TUpdate();		
 
 		switch (state) {
-			case EDinoState.DO_NOTHING:
+			case EDinoState.LOOP:
 				// A dead character neither animates nor attacks; the cage trail below still runs.
 				if(killed) break;
 				
@@ -236,7 +236,7 @@ public class CharacterDinolol : TCharacter {
 		
 		// control de estado
 		switch (state) {
-			case EDinoState.DO_NOTHING: 
+			case EDinoState.LOOP: 
 				if(killed) break;
 				
 				// controlar cuando es suelo

@@ -63,15 +63,15 @@ public class CharacterFly : TCharacter {
 		base.TStart();
 		
 		// upgrades
-		if(save.dino != null) {
+		if(save.fly != null) {
 			// mana requerida 
-			float speedUpgradeDistance = UPGRADEABLE_REQUIRED_MANA * save.dino.overdriveSpeedLevel / upgradeManager.dino.overdriveSpeedRequirement.Length;
+			float speedUpgradeDistance = UPGRADEABLE_REQUIRED_MANA * save.fly.overdriveSpeedLevel / upgradeManager.fly.overdriveSpeedRequirement.Length;
 			requiredMana = BASE_REQUIRED_MANA + speedUpgradeDistance;
 			//duracion del super
-			float durationUpgradeDistance = UPGRADEABLE_SUPER_DURATION * save.dino.overdriveDurationLevel / upgradeManager.dino.overdriveDurationRequirement.Length;
+			float durationUpgradeDistance = UPGRADEABLE_SUPER_DURATION * save.fly.overdriveDurationLevel / upgradeManager.fly.overdriveDurationRequirement.Length;
 			_superDuration = BASE_SUPER_DURATION + durationUpgradeDistance;
 			// vidas
-			int lifesUpgradeDistance = Mathf.RoundToInt(UPGRADEABLE_MAX_LIVES * save.dino.lifeLevel / upgradeManager.dino.lifeRequirement.Length);
+			int lifesUpgradeDistance = Mathf.RoundToInt(UPGRADEABLE_MAX_LIVES * save.fly.lifeLevel / upgradeManager.fly.lifeRequirement.Length);
 			maxLives = BASE_MAX_LIVES + lifesUpgradeDistance;
 		} else {
 			requiredMana = BASE_REQUIRED_MANA;
@@ -109,7 +109,7 @@ public class CharacterFly : TCharacter {
 		base.TUpdate();
 		
 		switch (state) {
-			case EDinoState.DO_NOTHING:
+			case EDinoState.LOOP:
 				if(killed) break;
 				
 				if(!_hitting && !superAnim) {
@@ -246,7 +246,7 @@ public class CharacterFly : TCharacter {
 		
 		// control de estado
 		switch (state) {
-			case EDinoState.DO_NOTHING: 
+			case EDinoState.LOOP: 
 				if(killed) break;
 				
 				// Checked before the ground test so that releasing in the air re-arms the mid-air

@@ -94,8 +94,8 @@ public class T6WavesAPIManager {
         swaves.SetVideoAdFailedCallback(videoAdFailed);
         swaves.SetVideoAdFinishedCallback(videoAdFinished);
         
-        swaves.SetXSellOverlayDismissedCallback(xSellOverlayDismissed);
-        swaves.SetXSellOverlayPresentedCallback(xSellClosed);
+        swaves.SetXSellOverlayDismissedCallback(xSellClosed);
+        swaves.SetXSellOverlayPresentedCallback(xSellOverlayPresented);
         swaves.SetXSellViewDismissedCallback(xSellDismissed);
         swaves.SetXSellViewPresentedCallback(xSellPresented);
         

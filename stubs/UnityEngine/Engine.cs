@@ -341,6 +341,16 @@ namespace UnityEngine {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (serialized(f)) f.SetValue(to, copyValue(f.GetValue(from), map));
 		}
+		/// <summary>As Unity's serializer leaves them: serialized strings, arrays and classes are never null.</summary>
+		internal static void fillSerialized(Component c) {
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (!serialized(f) || f.GetValue(c) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+					if (f.FieldType == typeof(string)) f.SetValue(c, "");
+					else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (!f.FieldType.IsValueType) f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
+				}
+		}
 		/// <summary>What Unity serializes: public or [SerializeField] fields of serializable types.</summary>
 		static bool serialized(FieldInfo f) {
 			if (f.IsInitOnly || f.IsNotSerialized) return false;

@@ -38,6 +38,13 @@ namespace UnityEngine {
 		}
 		public static void Destroy(Object obj) { Engine.destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.destroy(obj, t); }
+		/// <summary>The components of that type on the scene's active objects.</summary>
+		public static Object[] FindObjectsOfType(Type type) {
+			List<Object> found = new List<Object>();
+			foreach (GameObject go in Engine.sceneObjects())
+				if (go.active) foreach (Component c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
+			return found.ToArray();
+		}
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
@@ -138,9 +145,15 @@ namespace UnityEngine {
 				else Engine.deactivate(this);
 			}
 		}
+		/// <summary>Sets the whole tree's flags first, then wakes or disables its scripts, so an Awake finds its children active.</summary>
 		public void SetActiveRecursively(bool state) {
-			active = state;
-			foreach (Transform child in transform.children.ToArray()) child.gameObject.SetActiveRecursively(state);
+			List<GameObject> changed = new List<GameObject>();
+			setTree(state, changed);
+			foreach (GameObject go in changed) if (go.live && go.selfActive == state) { if (state) Engine.activate(go); else Engine.deactivate(go); }
+		}
+		void setTree(bool state, List<GameObject> changed) {
+			if (selfActive != state) { selfActive = state; changed.Add(this); }
+			foreach (Transform child in transform.children) child.gameObject.setTree(state, changed);
 		}
 		public bool CompareTag(string t) { return tag == t; }
 
@@ -148,6 +161,7 @@ namespace UnityEngine {
 		public Component AddComponent(Type type) {
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.owner = this;
+			Engine.fillSerialized(c);
 			components.Add(c);
 			if (live && active && c is MonoBehaviour) Engine.awake((MonoBehaviour)c);
 			return c;
