@@ -11,8 +11,8 @@ public class TUnit : TRecyclableObject {
 	protected TUnitData data;
 
 	/// <summary>
-	/// Restores the pooled unit: data is copied into the destructor before its recycle, so recycle
-	/// saves its baseline from the loaded values.
+	/// Restores the pooled unit: data is copied into the destructor after its recycle, so the loaded
+	/// values win over the baseline recycle restores.
 	/// </summary>
 	public override void recycle() {
 		base.recycle();
@@ -25,8 +25,8 @@ public class TUnit : TRecyclableObject {
 		renderer.enabled = true;
 		physicsScript.copyFrom (data.flixelPhysicsData);
 		if (destructorScript != null) {
-			destructorScript.copyFrom (data.enemyDestructorData);
 			destructorScript.recycle();
+			destructorScript.copyFrom (data.enemyDestructorData);
 		}
 		if (rigidbody != null && !rigidbody.isKinematic) {
 			rigidbody.velocity = Vector3.zero;

@@ -342,13 +342,17 @@ namespace UnityEngine {
 					if (serialized(f)) f.SetValue(to, copyValue(f.GetValue(from), map));
 		}
 		/// <summary>As Unity's serializer leaves them: serialized strings, arrays and classes are never null.</summary>
-		internal static void fillSerialized(Component c) {
-			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+		internal static void fillSerialized(object target, int depth) {
+			for (Type t = target.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (!serialized(f) || f.GetValue(c) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
-					if (f.FieldType == typeof(string)) f.SetValue(c, "");
-					else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-					else if (!f.FieldType.IsValueType) f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
+					if (!serialized(f) || f.GetValue(target) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+					if (f.FieldType == typeof(string)) f.SetValue(target, "");
+					else if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (!f.FieldType.IsValueType && depth < 7) {
+						object value = Activator.CreateInstance(f.FieldType, true);
+						fillSerialized(value, depth + 1);
+						f.SetValue(target, value);
+					}
 				}
 		}
 		/// <summary>What Unity serializes: public or [SerializeField] fields of serializable types.</summary>

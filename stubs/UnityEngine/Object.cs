@@ -161,7 +161,7 @@ namespace UnityEngine {
 		public Component AddComponent(Type type) {
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.owner = this;
-			Engine.fillSerialized(c);
+			Engine.fillSerialized(c, 0);
 			components.Add(c);
 			if (live && active && c is MonoBehaviour) Engine.awake((MonoBehaviour)c);
 			return c;

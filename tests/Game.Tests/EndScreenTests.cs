@@ -37,22 +37,7 @@ public class EndScreenTests : GameTest {
 	/// <summary>The end screen T on a stage with bronze 50000, silver 100000 and gold 200000, after a run of
 	/// that monster whose best was `best`, shown as TPlayer shows it and run for `seconds`.</summary>
 	void finish<T>(SaveDataManager.ECurrentMode mode, ECharacter monster, int best, int score, int enemies, int dna, float comboTime, float seconds) where T : MonoBehaviour {
-		// The children the three screens look up, each kind's own included.
-		GameObject prefab = Engine.prefab("FinalScreen");
-		GameObject dnaScreen = obj("DNAScreen", prefab), scoreScreen = obj("ScoreScreen", prefab), city = obj("CityGroup", scoreScreen);
-		Type text = typeof(tk2dTextMesh), sprite = typeof(tk2dSprite), button = typeof(tk2dButton);
-		foreach (string n in new[] { "FinalScoreNumber", "FinalScore", "DestructionComplete", "Game", "Over", "Title" }) part(n, prefab, text);
-		foreach (string n in new[] { "FinalDNA", "FinalDNAEnemy", "FinalDNAEnemyNumber", "FinalDNAScore", "FinalDNAScoreNumber", "FinalDNANumber", "FinalDNACollectedNumber",
-			"FinalDNAComboMult", "FinalDNAComboMultNumber", "FinalDNABonusFinish", "FinalDNABonusFinishNumber", "FinalDNAMedalBonus", "FinalDNAMedalBonusNumber", "FinalDNATotalNumber" }) part(n, dnaScreen, text);
-		part("ScoreScreenButton", dnaScreen, sprite, button);
-		foreach (string n in new[] { "BackButton", "RetryButton", "DNAScreenButton" }) part(n, scoreScreen, sprite, button);
-		foreach (string n in new[] { "CityBar", "CityDestroyed", "MedalBronze", "MedalSilver", "MedalGold" }) part(n, scoreScreen, sprite);
-		part("CityImage", city, sprite);
-		animated("CityFrame", city, "frame1", "frame2", "frame3");
-		animated("Portrait", prefab, "dino", "naga", "fly");
-		T script = prefab.AddComponent<T>();
-		foreach (FieldInfo f in typeof(T).GetFields())
-			if (f.Name.EndsWith("SoundPrefab")) { GameObject sound = Engine.prefab(f.Name); sound.AddComponent<AudioSource>(); f.SetValue(script, sound); }
+		GameObject prefab = screenPrefab<T>();
 
 		GlobalData data = GlobalData.instance();
 		save.currentMode = mode;
@@ -75,6 +60,26 @@ public class EndScreenTests : GameTest {
 		screen.transform.parent = Camera.mainCamera.transform;
 		screen.transform.localPosition = new Vector3(0f, 0f, 1f);
 		Engine.run(seconds);
+	}
+
+	/// <summary>An end screen with script T and the children the three screens look up, each kind's own included.</summary>
+	internal static GameObject screenPrefab<T>() where T : MonoBehaviour {
+		GameObject prefab = Engine.prefab("FinalScreen");
+		GameObject dnaScreen = obj("DNAScreen", prefab), scoreScreen = obj("ScoreScreen", prefab), city = obj("CityGroup", scoreScreen);
+		Type text = typeof(tk2dTextMesh), sprite = typeof(tk2dSprite), button = typeof(tk2dButton);
+		foreach (string n in new[] { "FinalScoreNumber", "FinalScore", "DestructionComplete", "Game", "Over", "Title" }) part(n, prefab, text);
+		foreach (string n in new[] { "FinalDNA", "FinalDNAEnemy", "FinalDNAEnemyNumber", "FinalDNAScore", "FinalDNAScoreNumber", "FinalDNANumber", "FinalDNACollectedNumber",
+			"FinalDNAComboMult", "FinalDNAComboMultNumber", "FinalDNABonusFinish", "FinalDNABonusFinishNumber", "FinalDNAMedalBonus", "FinalDNAMedalBonusNumber", "FinalDNATotalNumber" }) part(n, dnaScreen, text);
+		part("ScoreScreenButton", dnaScreen, sprite, button);
+		foreach (string n in new[] { "BackButton", "RetryButton", "DNAScreenButton" }) part(n, scoreScreen, sprite, button);
+		foreach (string n in new[] { "CityBar", "CityDestroyed", "MedalBronze", "MedalSilver", "MedalGold" }) part(n, scoreScreen, sprite);
+		part("CityImage", city, sprite);
+		animated("CityFrame", city, "frame1", "frame2", "frame3");
+		animated("Portrait", prefab, "dino", "naga", "fly");
+		T script = prefab.AddComponent<T>();
+		foreach (FieldInfo f in typeof(T).GetFields())
+			if (f.Name.EndsWith("SoundPrefab")) { GameObject sound = Engine.prefab(f.Name); sound.AddComponent<AudioSource>(); f.SetValue(script, sound); }
+		return prefab;
 	}
 
 	string shown(string name) {

@@ -152,12 +152,15 @@ public class TestStage {
 	}
 
 	/// <summary>
-	/// A monster: animated sprite, character controller, physics with a fall speed cap, the hitbox
+	/// A monster tagged "character": animated sprite, character controller, physics with a fall speed cap, the tagged hitbox
 	/// children and every prefab its script spawns.
 	/// </summary>
 	static GameObject monster(string name, Type script, tk2dSpriteAnimation clips) {
 		GameObject go = Engine.prefab(name);
 		GameObject top = hitbox("hitboxTop", go), action = hitbox("hitboxAction", go), body = hitbox("hitboxPlayer", go);
+		go.tag = "character";
+		action.tag = "actionHitbox";
+		body.tag = "playerHitbox";
 		top.AddComponent<Rigidbody>();
 		top.AddComponent<THitboxTop>();
 		go.AddComponent<CharacterController>();
@@ -187,7 +190,9 @@ public class TestStage {
 			naga.hitboxAction = action;
 			naga.hitboxPlayer = body;
 			naga.hitboxSuper = hitbox("hitboxSuper", go);
+			naga.hitboxSuper.tag = "superHitbox";
 			naga.hitboxDestructor = hitbox("hitboxDestructor", go);
+			naga.hitboxDestructor.tag = "platformDestroyerHitbox";
 			obj("WaterShield", go).AddComponent<MeshRenderer>();
 			naga.shadowEffectPrefab = effect("ShadowEffect", clips, typeof(TCageEffect));
 			naga.superHitGroundSoundPrefab = sound("SuperHitGroundSound");
