@@ -142,16 +142,6 @@ public class TriggerTests : GameTest {
 		return sprite;
 	}
 
-	/// <summary>A unit kind's tuning as the scene's unit data gives it.</summary>
-	static TUnitData tuning(EDeathType death, TEnemyDestructor.EExplosionType explosion) {
-		TUnitData data = new TUnitData();
-		data.flixelPhysicsData = new FlixelPhysicsData();
-		data.enemyDestructorData = new TEnemyDestructorData();
-		data.enemyDestructorData.deathType = death;
-		data.enemyDestructorData.explosionType = explosion;
-		return data;
-	}
-
 	static TUnitDataManager units() {
 		return GameObject.Find("UnitDataManager").GetComponent<TUnitDataManager>();
 	}
@@ -363,7 +353,7 @@ public class TriggerTests : GameTest {
 		warning.AddComponent<TKamikazeWarning>();
 		GameObject jet = Engine.prefab("KamikazeJet");
 		unit(jet, typeof(TKamikazeJet)).GetComponent<TKamikazeJet>().warningPrefab = warning;
-		units().kamikazeJetData = tuning(EDeathType.DEATH_TYPE_NORMAL, TEnemyDestructor.EExplosionType.EXPLOSION_TYPE_KAMIKAZE);
+		units().kamikazeJetData.enemyDestructorData.explosionType = TEnemyDestructor.EExplosionType.EXPLOSION_TYPE_KAMIKAZE;
 		sound("KamikazeJetBackSound");
 		sound("KamikazeJetFrontSound");
 		part("JetSpawner", 12, 0).AddComponent<TSpawner>().objectForSpawn = jet;
@@ -419,7 +409,7 @@ public class TriggerTests : GameTest {
 		checkpoint.AddComponent<TCheckpoint>();
 		fallingPlatform(13);
 		unit(part("Wall", 25, 0.5f), typeof(TElectrifiedWall));
-		units().electrifiedWallData = tuning(EDeathType.DEATH_TYPE_ELECTRIFIED, TEnemyDestructor.EExplosionType.EXPLOSION_TYPE_NORMAL);
+		units().electrifiedWallData.enemyDestructorData.deathType = EDeathType.DEATH_TYPE_ELECTRIFIED;
 		// No ground from 26 to 50.
 		Gap gap = obj("Gap").AddComponent<Gap>();
 		gap.stage = game;
@@ -442,9 +432,9 @@ public class TriggerTests : GameTest {
 		Assert.False(falling.unlocked);
 		Engine.frames(1);
 		Assert.Equal("shock", monster.GetComponent<tk2dAnimatedSprite>().CurrentClip.name);
-		until(() => monster.transform.position.x == 12.5f);
-		Assert.Equal(0, monster.transform.position.y);
-		Assert.True(monster.renderer.enabled);
+		until(() => !monster.renderer.enabled);
+		until(() => monster.renderer.enabled);
+		Assert.Equal(new Vector3(12.5f, 0, 0), monster.transform.position);
 		Engine.frames(1);
 		Assert.True(monster.transform.position.x > 12.5f);
 
