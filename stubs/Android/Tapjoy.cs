@@ -6,8 +6,7 @@
 // the balance fails.
 namespace com.tapjoy {
 	public class TapjoyLog {
-		public static bool loggingEnabled;
-		public static void enableLogging(bool enable) { loggingEnabled = enable; }
+		public static void enableLogging(bool enable) {}
 	}
 
 	public class TapjoyConnect {
@@ -15,21 +14,14 @@ namespace com.tapjoy {
 
 		/// <summary>The account's tap-point balance (host-settable).</summary>
 		public static int tapPoints;
-		public object context;
-		public string appId, secretKey;
-		public int offersShown, bannerX, bannerY;
-		public bool bannerShown;
 		bool featuredApp, featuredAppFail, getPoints, getPointsFail, spend, spendFail, award, awardFail, displayAd, displayAdFail;
 
 		public static void requestTapjoyConnect(object context, string appId, string secretKey) {
 			instance = new TapjoyConnect();
-			instance.context = context;
-			instance.appId = appId;
-			instance.secretKey = secretKey;
 		}
 		public static TapjoyConnect getTapjoyConnectInstance() { return instance; }
 
-		public void showOffers() { offersShown++; }
+		public void showOffers() {}
 		public void getFeaturedApp() { featuredApp = true; featuredAppFail = false; }
 		public void getTapPoints() { getPoints = true; getPointsFail = false; }
 		public int getTapPointsTotal() { return tapPoints; }
@@ -43,9 +35,9 @@ namespace com.tapjoy {
 			award = !awardFail;
 			if (award) tapPoints += amount;
 		}
-		public void setBannerAdPosition(int x, int y) { bannerX = x; bannerY = y; }
+		public void setBannerAdPosition(int x, int y) {}
 		public void getDisplayAd() { displayAd = true; displayAdFail = false; }
-		public void showBannerAd() { bannerShown = true; }
+		public void showBannerAd() {}
 
 		public bool didReceiveFeaturedAppData() { return featuredApp; }
 		public bool didReceiveFeaturedAppDataFail() { return featuredAppFail; }

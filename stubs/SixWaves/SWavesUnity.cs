@@ -17,7 +17,6 @@ public class SWavesUnity : MonoBehaviour {
 
 	/// <summary>The offer-wall balance the service holds for this device.</summary>
 	public int points;
-	public string appId, secret, snuid;
 	public bool bannerShown, crossSellButtonShown;
 	/// <summary>Every event and tracking call, as "Name" or "Name:argument".</summary>
 	public List<string> events = new List<string>();
@@ -59,7 +58,7 @@ public class SWavesUnity : MonoBehaviour {
 
 	// ---- the SDK ----
 
-	public void Initialize(string appId, string secret) { this.appId = appId; this.secret = secret; }
+	public void Initialize(string appId, string secret) {}
 
 	public void SetCurrentOfferWallPointCallback(Action<int> callback) { currentPoint = callback; }
 	public void SetOfferWallPointErrorCallback(Action callback) { pointError = callback; }
@@ -126,5 +125,5 @@ public class SWavesUnity : MonoBehaviour {
 	public void TrackGameLevel(string level) { track("TrackGameLevel:" + level); }
 	public void TrackInGameItemPurchase(string itemID, Dictionary<string, string> eventProperties) { track("TrackInGameItemPurchase:" + itemID); }
 	public void CompletedAction(string actionID) { track("CompletedAction:" + actionID); }
-	public void SetSNUID(string snuid) { this.snuid = snuid; }
+	public void SetSNUID(string snuid) {}
 }

@@ -75,21 +75,16 @@ namespace UnityEngine {
 		public bool detectCollisions = true;
 		public bool isGrounded;
 		public Vector3 velocity;
-		public CollisionFlags Move(Vector3 motion) {
+		public void Move(Vector3 motion) {
 			transform.position += motion;
 			velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
-			return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
 		}
 	}
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
 	public class ControllerColliderHit {
 		public CharacterController controller;
 		public Collider collider;
-		public Vector3 point;
-		public Vector3 normal;
 		public Vector3 moveDirection;
-		public float moveLength;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 	}

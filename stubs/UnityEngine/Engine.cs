@@ -128,7 +128,6 @@ namespace UnityEngine {
 				string level = pendingLevel;
 				pendingLevel = null;
 				foreach (GameObject root in roots.ToArray()) if (!root.keepOnLoad) destroyNow(root);
-				Application.loadedLevelName = level;
 				foreach (AsyncOperation op in pendingLoads) op.isDone = true;
 				pendingLoads.Clear();
 				if (onLevelLoaded != null) onLevelLoaded(level);
@@ -404,6 +403,5 @@ namespace UnityEngine {
 	}
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 }

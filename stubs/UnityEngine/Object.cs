@@ -26,7 +26,6 @@ namespace UnityEngine {
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && isNull(this); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
 		public static Object Instantiate(Object original) { return Engine.instantiate(original); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
@@ -64,7 +63,6 @@ namespace UnityEngine {
 		public bool CompareTag(string t) { return owner.CompareTag(t); }
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
@@ -97,7 +95,6 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started;
 		internal List<Engine.Routine> routines = new List<Engine.Routine>();
-		public bool useGUILayout = true;
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -175,10 +172,6 @@ namespace UnityEngine {
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type) {
-			foreach (Component c in components) if (c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() where T : class {
 			List<T> found = new List<T>();
 			foreach (Component c in components) if (c is T) found.Add(c as T);
@@ -237,15 +230,6 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) {
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag) {
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in Engine.sceneObjects()) if (go.active && go.tag == tag) found.Add(go);
-			return found.ToArray();
-		}
 	}
 
 	public class Transform : Component, IEnumerable {
@@ -258,6 +242,7 @@ namespace UnityEngine {
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+
 		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
 		public Vector3 position {
@@ -320,10 +305,6 @@ namespace UnityEngine {
 		}
 		public Transform FindChild(string name) { return Find(name); }
 
-		public void Translate(Vector3 v) { position += rotation * v; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { localRot = localRot * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 		/// <summary>The old form: about an axis through this position, the angle in radians.</summary>
 		public void RotateAround(Vector3 axis, float angle) { RotateAround(position, axis, angle * Mathf.Rad2Deg); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {

@@ -38,7 +38,6 @@ namespace UnityEngine {
 	public static class Application {
 		public static int targetFrameRate = -1;
 		public static bool isWebPlayer { get { return false; } }
-		public static string loadedLevelName = "";
 		/// <summary>The folder named by GAME_DATA_PATH, else a folder under the system temp dir.</summary>
 		public static string persistentDataPath {
 			get {

@@ -63,7 +63,6 @@ public class tk2dAnimatedSprite : tk2dSprite {
 
 	public tk2dSpriteAnimation anim;
 	public int clipId;
-	public bool playAutomatically;
 	/// <summary>Called for each frame entered that has triggerEvent set.</summary>
 	public AnimationEventDelegate animationEventDelegate;
 
@@ -74,10 +73,6 @@ public class tk2dAnimatedSprite : tk2dSprite {
 
 	public tk2dSpriteAnimationClip CurrentClip { get { return anim.clips[clipId]; } }
 	public bool isPlaying() { return playing; }
-
-	void Start() {
-		if (playAutomatically) Play();
-	}
 
 	public void Play() { Play(clipId); }
 	public void Play(string name) { Play(anim.GetClipIdByName(name)); }
