@@ -436,8 +436,8 @@ public class T6WavesAPIManager {
             }
             case ESWavesState.SPENDING_POINTS: {
                  Debug.Log ("!!!!!!!!!!!!! SPEND POINTS FINISHED "+pointsToSpend);
-                 if(tapjoyFinishedCallback!=null) tapjoyFinishedCallback(true, pointsToSpend, "Tapjoy offerwall successful");
                  state = ESWavesState.AVAILABLE;
+                 if(tapjoyFinishedCallback!=null) tapjoyFinishedCallback(true, pointsToSpend, "Tapjoy offerwall successful");
                  tapjoyFinishedCallback = null;
                  break;
             }
@@ -445,8 +445,8 @@ public class T6WavesAPIManager {
                  Debug.Log ("!!!!!!!!!!!!! SPEND POINTS FINISHED BANNER "+pointsToSpend + " "+_ignoreBannerCallbacks);
                 if(_ignoreBannerCallbacks){ break; }
                 // bannerClosedCallback is kept for later banners, unlike tapjoyFinishedCallback.
-                if(bannerClosedCallback!=null) bannerClosedCallback(true, pointsToSpend, "banner successful");
                 state = ESWavesState.AVAILABLE;
+                if(bannerClosedCallback!=null) bannerClosedCallback(true, pointsToSpend, "banner successful");
                 break;
             }
         }

@@ -404,6 +404,7 @@ public class EconomyTests : GameTest, IDisposable {
 		Assert.Equal(250, saved().dna);
 		Assert.Equal(0, SWavesUnity.Instance.points);
 		Assert.Equal("Received 250 DNA", shown(needMore, "OverlayText"));
+		Assert.Contains("RecordEvent:BTN_FREE_DNA_OBTAINED", SWavesUnity.Instance.events);
 		tap(needMore, "OKButton");
 		Assert.Null(GameObject.Find("NeedMoreDNAScreen(Clone)/MessageScreenNMDNA"));
 

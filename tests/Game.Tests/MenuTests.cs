@@ -178,6 +178,7 @@ public class MenuTests : GameTest {
 		Engine.frames(4);
 		Assert.Equal(5, saved().dna);
 		Assert.Equal(0, sdk.points);
+		Assert.Contains("RecordEvent:BTN_BANNER_DNA", sdk.events);
 		menu.SendMessage("onOptionsHandler");
 		Assert.Equal("optionsMenu", Engine.levelRequested);
 		Assert.False(Engine.quitRequested);
