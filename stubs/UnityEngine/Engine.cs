@@ -23,8 +23,6 @@ namespace UnityEngine {
 		public static bool quitRequested;
 		/// <summary>Exceptions thrown by the game's scripts; the engine logs them and goes on, as Unity does.</summary>
 		public static List<Exception> exceptions = new List<Exception>();
-		/// <summary>Called with the scene name once a scene load has cleared the old scene; the host builds the new one.</summary>
-		public static Action<string> onLevelLoaded;
 
 		public static string levelRequested { get { return levelsRequested.Count > 0 ? levelsRequested[levelsRequested.Count - 1] : null; } }
 
@@ -79,7 +77,6 @@ namespace UnityEngine {
 			levelsRequested.Clear();
 			exceptions.Clear();
 			quitRequested = false;
-			onLevelLoaded = null;
 			keysNext.Clear();
 			mouseNext = false;
 			Input.beginFrame(keysNext, false);
@@ -125,12 +122,10 @@ namespace UnityEngine {
 				destroyNow(p.Key);
 			}
 			if (pendingLevel != null) {
-				string level = pendingLevel;
 				pendingLevel = null;
 				foreach (GameObject root in roots.ToArray()) if (!root.keepOnLoad) destroyNow(root);
 				foreach (AsyncOperation op in pendingLoads) op.isDone = true;
 				pendingLoads.Clear();
-				if (onLevelLoaded != null) onLevelLoaded(level);
 			}
 		}
 
@@ -356,7 +351,7 @@ namespace UnityEngine {
 		}
 		/// <summary>What Unity serializes: public or [SerializeField] fields of serializable types.</summary>
 		static bool serialized(FieldInfo f) {
-			if (f.IsInitOnly || f.IsNotSerialized) return false;
+			if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) return false;
 			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
 			return serializable(f.FieldType);
 		}
