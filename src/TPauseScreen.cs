@@ -17,7 +17,8 @@ public class TPauseScreen : MonoBehaviour
 	
 	protected GameObject HUD;
 	
-	protected float savedTimeScale;
+	// Default of 1 so resuming without a prior pause gives normal speed.
+	protected float savedTimeScale = 1.0f;
 
 	// Use this for initialization
 	void Start()
@@ -44,9 +45,6 @@ public class TPauseScreen : MonoBehaviour
 		characterButton.messageName = "characterButtonHandler";
 		
 		updateSoundButtonGraphic();
-		
-		// Default of 1 so resuming without a prior pause gives normal speed.
-		savedTimeScale = 1.0f;
 	}
 
 	public void updateSoundButtonGraphic () {

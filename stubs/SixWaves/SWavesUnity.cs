@@ -5,7 +5,11 @@
 // spend (a spend of a negative amount or more than the balance gives a point error); banner
 // loaded; cross-sell overlay presented then dismissed; video ad began then finished. The host
 // closes the banner with closeBanner(), as a user would. Analytics calls are kept in `events`.
+// With `noAnswer` set the device does not answer: no callbacks are queued, and the game's
+// timeouts getPointsTimeOut and xSellOverlayTimeOut send the point error or overlay dismissal
+// after `timeOut` seconds.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,6 +21,10 @@ public class SWavesUnity : MonoBehaviour {
 
 	/// <summary>The offer-wall balance the service holds for this device.</summary>
 	public int points;
+	/// <summary>The device does not answer: no callback is queued while this is set.</summary>
+	public bool noAnswer;
+	/// <summary>Seconds getPointsTimeOut and xSellOverlayTimeOut wait for an answer.</summary>
+	public float timeOut = 10f;
 	public bool bannerShown, crossSellButtonShown;
 	/// <summary>Every event and tracking call, as "Name" or "Name:argument".</summary>
 	public List<string> events = new List<string>();
@@ -44,7 +52,7 @@ public class SWavesUnity : MonoBehaviour {
 		pending.RemoveAt(0);
 		if (next != null) next();
 	}
-	void later(Action callback) { pending.Add(callback); }
+	void later(Action callback) { if (!noAnswer) pending.Add(callback); }
 	void track(string name) { events.Add(name); }
 
 	// ---- the host's part ----
@@ -87,6 +95,15 @@ public class SWavesUnity : MonoBehaviour {
 		}
 		points -= amount;
 		GetOfferWallPoint();
+	}
+
+	IEnumerator getPointsTimeOut() {
+		yield return new WaitForSeconds(timeOut);
+		if (pointError != null) pointError();
+	}
+	IEnumerator xSellOverlayTimeOut() {
+		yield return new WaitForSeconds(timeOut);
+		if (xSellOverlayDismissed != null) xSellOverlayDismissed();
 	}
 
 	public void CrossSellButtonAtPosition(SWXSellPosition position) { crossSellButtonShown = true; }

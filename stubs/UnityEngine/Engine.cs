@@ -34,11 +34,17 @@ namespace UnityEngine {
 			Input.beginFrame(keysNext, mouseNext);
 			List<MonoBehaviour> all = behaviours();
 			foreach (MonoBehaviour b in all) if (runs(b) && !b.started) { b.started = true; call(b, "Start"); }
-			foreach (MonoBehaviour b in all) if (runs(b) && b.started) call(b, "FixedUpdate");
-			foreach (MonoBehaviour b in all) if (runs(b) && b.started) call(b, "Update");
+			pass(all, "FixedUpdate");
+			pass(all, "Update");
 			foreach (MonoBehaviour b in all) advanceRoutines(b);
-			foreach (MonoBehaviour b in all) if (runs(b) && b.started) call(b, "LateUpdate");
+			pass(all, "LateUpdate");
 			endFrame();
+		}
+		/// <summary>Calls the method on the behaviours that ran when the pass began and still run:
+		/// one enabled or activated during the pass joins the next pass.</summary>
+		static void pass(List<MonoBehaviour> all, string method) {
+			List<MonoBehaviour> running = all.FindAll(b => runs(b) && b.started);
+			foreach (MonoBehaviour b in running) if (runs(b)) call(b, method);
 		}
 		public static void frames(int count, float dt) { for (int i = 0; i < count; i++) frame(dt); }
 		public static void frames(int count) { frames(count, 1f / 30f); }

@@ -280,6 +280,8 @@ public class MenuTests : GameTest {
 		hud.AddComponent<THUD>();
 		Engine.frames(1);
 
+		// The first pause of the stage, during Dinolol's super, resumes at its slow motion.
+		Time.timeScale = 0.5f;
 		button("PauseButton").tap();
 		Engine.frames(1);
 		Assert.Equal(0f, Time.timeScale);
@@ -289,9 +291,19 @@ public class MenuTests : GameTest {
 		Assert.Equal("soundoff", clip("SoundButtonGraphic"));
 		Assert.False(saved().soundEnabled);
 		button("ResumeButton").tap();
-		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0.5f, Time.timeScale);
 		Assert.True(hud.active);
 		Assert.False(pause.active);
+
+		// The back key pauses, and on a later frame resumes, each press on its own frame.
+		for (int i = 0; i < 4; i++) {
+			Engine.key(KeyCode.Escape, true);
+			Engine.frames(1);
+			Engine.key(KeyCode.Escape, false);
+			Engine.frames(1);
+			Assert.Equal(i % 2 == 0, pause.active);
+			Assert.Equal(i % 2 == 0 ? 0f : 0.5f, Time.timeScale);
+		}
 
 		button("PauseButton").tap();
 		button("MainMenuButton").tap();

@@ -53,6 +53,17 @@ public class ServiceTests : GameTest {
 	}
 
 	[Fact]
+	public void withTheSdkNotAnsweringTheDailyOfferGoesOnAfterTheTimeout() {
+		sdk.noAnswer = true;
+		obj("DailyOffer").AddComponent<T6WavesDailyOffer>();
+		Engine.run(sdk.timeOut - 1f);
+		Assert.Null(Engine.levelRequested);
+		Engine.run(2f);
+		Assert.Equal(new[] { "SplashScreen" }, Engine.levelsRequested);
+		Assert.Equal(T6WavesAPIManager.ESWavesState.AVAILABLE, T6WavesAPIManager.state);
+	}
+
+	[Fact]
 	public void bannerPointsCrossSellAndVideoAdsReportToTheirCallbacks() {
 		sdk.points = 20;
 		T6WavesAPIManager.bannerClosedCallback = (ok, points, reason) => reports.Add("banner " + ok + " " + points);
