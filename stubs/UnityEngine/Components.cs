@@ -4,13 +4,8 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public class Material : Object {
-		public Color color = Color.white;
-	}
-
 	public class Renderer : Component {
 		public bool enabled = true;
-		public Material material = new Material();
 		/// <summary>The size of the drawn area at scale one, centred on the transform.</summary>
 		public Vector3 localSize = Vector3.one;
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(localSize, transform.lossyScale)); } }

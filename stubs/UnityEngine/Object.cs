@@ -77,7 +77,6 @@ namespace UnityEngine {
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
 		public Camera camera { get { return owner.camera; } }
 		public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
-		internal virtual void copyTo(Component copy) {}
 	}
 
 	public class Behaviour : Component {
