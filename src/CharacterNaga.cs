@@ -314,6 +314,8 @@ public class CharacterNaga : TCharacter {
 									
 									if (_controller.isGrounded){									
 										sprite.Play("hit");								
+										colliderHit.size = hitBoundSize;
+										colliderHit.center = hitBoundPosition;
 									}
 									
 									hitboxAction.active = true;

@@ -41,6 +41,7 @@ public class TRobotDoodad : MonoBehaviour
     {
         this.state = ERobotState.CHECKING_SCREEN;
         this.alive = true;
+        this.deathTimer = 0f;
 
         // Play then Pause loads the clip but holds it on its first frame until the robot becomes
         // visible.
@@ -124,6 +125,7 @@ public class TShipDoodad : MonoBehaviour
 	protected float yOffset = 0f;
     protected float deathTimer = 0f;
     protected GameObject movementSoundPrefab;
+    protected AudioSource movementSound;
     
     protected bool alive = false;
     protected FlixelPhysics physicsScript;
@@ -142,6 +144,7 @@ public class TShipDoodad : MonoBehaviour
         this.physicsScript = GetComponent<FlixelPhysics>();
         this.sprite = GetComponent<tk2dAnimatedSprite>();
         this.movementSoundPrefab = (GameObject)Resources.Load("Prefabs/Sounds/ShipDoodadSound");
+        this.movementSound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(this.movementSoundPrefab.transform)).audio;
         
         this.getCharacter();
     }
@@ -161,6 +164,7 @@ public class TShipDoodad : MonoBehaviour
         
         this.state = EShipState.WAITING_FOR_SCREEN;
         this.alive = true;
+        this.deathTimer = 0f;
         
         Vector3 posT = this.transform.position;
         posT.x = Camera.main.transform.position.x + 40f;
@@ -199,9 +203,8 @@ public class TShipDoodad : MonoBehaviour
                 {
                     ((Camera)Camera.mainCamera).GetComponent<CameraManager>().shakeCamera(0f, 0.25f, 0, 0.5f);
                 
-                    // Plays the sound on the loaded prefab asset's AudioSource; no instance is
-                    // spawned for it.
-                    this.movementSoundPrefab.audio.Play();
+                    // The sound is spawned once in Awake and reused for each pass.
+                    this.movementSound.Play();
                     this.state = EShipState.ON_SCREEN;
                 }
                 break;

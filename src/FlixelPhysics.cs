@@ -170,14 +170,14 @@ public class FlixelPhysics : MonoBehaviour {
 				controller.Move (movement);
 			}
 			if (angD != 0) {
-				controller.transform.RotateAround (Vector3.back, angD);
+				controller.transform.RotateAround (Vector3.back, angD * Mathf.Deg2Rad);
 			}
 		} else {
 			if (movement != Vector3.zero) {
 				transform.position = movement + transform.position;
 			}
 			if (angD != 0) {
-				transform.RotateAround (Vector3.back, angD);
+				transform.RotateAround (Vector3.back, angD * Mathf.Deg2Rad);
 			}
 		}
 	}

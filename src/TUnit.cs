@@ -21,13 +21,14 @@ public class TUnit : TRecyclableObject {
 		transform.localRotation = savedRotation;
 		// The parent's rotation is also reset, since the flying death spins the whole hierarchy.
 		transform.parent.localRotation = savedRotationParent;
-		transform.parent.gameObject.SetActiveRecursively(true);
 		renderer.enabled = true;
 		physicsScript.copyFrom (data.flixelPhysicsData);
 		if (destructorScript != null) {
 			destructorScript.recycle();
 			destructorScript.copyFrom (data.enemyDestructorData);
 		}
+		// After the destructor's recycle, which hides a unit still flying off from its last pass.
+		transform.parent.gameObject.SetActiveRecursively(true);
 		if (rigidbody != null && !rigidbody.isKinematic) {
 			rigidbody.velocity = Vector3.zero;
 			rigidbody.angularVelocity = Vector3.zero;

@@ -57,6 +57,10 @@ public class PlayTests : GameTest {
 		TUnitDataManager units = GameObject.Find("UnitDataManager").GetComponent<TUnitDataManager>();
 		units.smallBuildingData = data(TEnemyDestructor.EExplosionType.EXPLOSION_TYPE_NORMAL, 200, 40);
 		units.helicopterData = data(TEnemyDestructor.EExplosionType.EXPLOSION_TYPE_FLYING, 300, 60);
+		TEnemyDestructorData flight = units.helicopterData.enemyDestructorData;
+		flight.minAngularVelocity = flight.maxAngularVelocity = 90;
+		flight.minVelocityX = flight.maxVelocityX = 20;
+		flight.minVelocityY = flight.maxVelocityY = 15;
 		// Loop section C (first at 30 to 40) holds a building at 33 and a helicopter at 37.
 		GameObject section = stage.manager.levelLoop[0].GetComponent<TSectionGenerator>().prefabs[0];
 		section.GetComponent<TSection>().prefab = section;
@@ -90,6 +94,9 @@ public class PlayTests : GameTest {
 		Engine.frames(3);
 		Assert.True(helicopter.active);
 		Assert.True(helicopter.transform.Find("Sprite").position.y > 1.5f);
+		// It tumbles at 90 degrees a second: two steps of physics so far.
+		Assert.Equal(360 - 2 * 90 / 30f, helicopter.transform.Find("Sprite").eulerAngles.z, 2);
+		// Still in sight when its section leaves the cache, it goes with the section.
 		until(() => !helicopter.active, 120);
 		Assert.False(building.active);
 		Assert.Null(spawned("Crystal"));
@@ -125,6 +132,7 @@ public class PlayTests : GameTest {
 		GameObject projectile = TestStage.obj("Fireball", null);
 		GameObject flame = TestStage.obj("hitbox", projectile);
 		flame.tag = "actionHitbox";
+		Vector3 attack = c.transform.Find("hitboxAction").GetComponent<BoxCollider>().size;
 
 		// Running: the body breaks a plain unit, an untagged hitbox nothing, a projectile's flame a damager.
 		hit(stage, "plain", "hitboxPlayer", true, false);
@@ -156,6 +164,11 @@ public class PlayTests : GameTest {
 		Engine.frames(10);
 		Assert.Null(GameObject.Find("bomb"));
 		Assert.Equal(5, stage.pool.GetComponentsInChildren<Transform>().Count(t => t.name == "Blast(Clone)"));
+		// Back after the death, a dash on the ground has the attack's hitbox again.
+		until(() => stage.cameraManager.following, 150);
+		Engine.frames(10);
+		press("AttackButton");
+		Assert.Equal(attack, c.transform.Find("hitboxAction").GetComponent<BoxCollider>().size);
 		Assert.Empty(Engine.exceptions);
 	}
 

@@ -279,7 +279,7 @@ public class TriggerTests : GameTest {
 
 		// The robot walks once seen; the ship shakes the camera as it flies in.
 		until(() => !walking.GetComponent<tk2dAnimatedSprite>().paused);
-		until(() => ((GameObject)Resources.Load("Prefabs/Sounds/ShipDoodadSound")).audio.isPlaying);
+		until(() => spawned("ShipDoodadSound").isPlaying);
 		Assert.NotNull(game.camera.transform.parent.GetComponent<iTween>());
 
 		// A hit from the side leaves the platform; landing on it makes it shake, then fall.
@@ -309,6 +309,10 @@ public class TriggerTests : GameTest {
 
 		// Each doodad goes back to the pool after 5 s out of sight.
 		until(() => !flying.gameObject.active && !walking.gameObject.active);
+		// Spawned again, the robot waits out of sight once more.
+		PoolManager.Pools["SpawningPool"].Spawn(robot.transform);
+		Engine.frames(2);
+		Assert.True(walking.gameObject.active);
 		Assert.Empty(Engine.exceptions);
 	}
 
