@@ -319,7 +319,7 @@ public class DataGame : MonoBehaviour {
             sm.resetData();
             xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load(path);
+            xmlDoc.LoadXml(TEncryptor.decryptAndDecodeFromBase64(File.ReadAllText(path), key));
             general = xmlDoc.GetElementsByTagName("general");
         }
         else {
@@ -336,7 +336,7 @@ public class DataGame : MonoBehaviour {
                     sm.resetData();
                     xmlDoc = new XmlDocument();
                     xmlDoc.XmlResolver = null;
-                    xmlDoc.Load(path);
+                    xmlDoc.LoadXml(TEncryptor.decryptAndDecodeFromBase64(File.ReadAllText(path), key));
                     general = xmlDoc.GetElementsByTagName("general");
                     break;
             }

@@ -29,7 +29,7 @@ public class SoundManager {
 	public void setMusicTrack(string path) {
 		// Asking for the path that is already loaded does nothing, so the running track is not
 		// restarted.
-		if(currentPath == path) {
+		if(currentPath == path && currentTrack != null) {
 			Debug.Log("Error in sound manager: Same path: " + path);
 			return;
 		}
@@ -57,6 +57,7 @@ public class SoundManager {
 		if(currentTrack!=null) {
 			Object.Destroy(currentTrack);
 		}
+		currentPath = string.Empty;
 	}
 	
 	public void playMusic() {

@@ -278,6 +278,7 @@ public class TIntro : MonoBehaviour{
 			Application.LoadLevel(data.nextIntroState);
 		}
 		else{
+			T6WavesAPIManager.recordEvent("ON_MENU");
 			Application.LoadLevel("mainMenu");
 		}
 	}

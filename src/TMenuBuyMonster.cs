@@ -126,11 +126,11 @@ public class TMenuBuyMonster : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (Input.GetKeyDown (KeyCode.Escape)) {
-			// With no popup ever made this calls onBackHandler, and the next check passes too, so
-			// it runs twice.
+			// With no popup ever made this calls onBackHandler and returns, so it runs once.
 			if(shopScreenScript == null && needMoreDNAScreenScript == null){
 				onBackHandler();
 				print ("Buy Monster back: nulls");
+				return;
 			}
 			// Back leaves only when neither popup exists or holds focus, letting an open popup
 			// take the key.

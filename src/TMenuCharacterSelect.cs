@@ -114,8 +114,8 @@ public class TMenuCharacterSelect : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only turns lock icons on or off for unsaved or saved unlocks; it relies on clearSelected
-	/// having reset them first. Dino has no lock icon.
+	/// Only turns lock icons on for monsters still locked; it relies on clearSelected having reset
+	/// them first. Dino has no lock icon.
 	/// </summary>
 	protected void checkUnlocked()
 	{
@@ -139,11 +139,11 @@ public class TMenuCharacterSelect : MonoBehaviour
 		if (!save.fly.unlocked)
 			flyLock.renderer.enabled = true;
 		
-		if (save.bear.unlocked)
-			bearLock.renderer.enabled = false;
+		if (!save.bear.unlocked)
+			bearLock.renderer.enabled = true;
 		
-		if (save.hydra.unlocked)
-			hydraLock.renderer.enabled = false;
+		if (!save.hydra.unlocked)
+			hydraLock.renderer.enabled = true;
 	}
 	
 	/// <summary>

@@ -104,8 +104,8 @@ public class TMenuOptions : MonoBehaviour
 		TUtils.rotateQualitySettings();
 		updateGraphicsButtonGraphic();
 		
-		// The quality is stored in memory only; it is written out by onBackHandler's saveData.
 		save.quality = QualitySettings.GetQualityLevel();
+		save.saveData();
 	}
 	
 	public void onBackHandler()

@@ -236,6 +236,7 @@ public class TMenuSelectLevel : MonoBehaviour {
 			   needMoreDNAScreenScript == null && messageScreenScript == null ){
 				onBackHandler();
 				print("Select level back: nulls");
+				return;
 			}
 			if(shopScreenScript != null){
 				if(shopScreenScript.focused || shopScreenScript.messageScreenFocused){
@@ -610,7 +611,7 @@ public class TMenuSelectLevel : MonoBehaviour {
 			centerImage[(count-2)].renderer.enabled = true;
 			centerImage[(count-2)].transform.localScale = scaleBGStage;
 			centerImage[(count-2)].transform.position = positionStageHiddenLeft;
-			if(saveDatas[(count-2)].locked){
+			if(saveDatas[(count-2)].locked && !save.metMedalRequirement(save.currentMode,(count-2))){
 				MaskHidden.renderer.enabled = true;
 				LockHidden.renderer.enabled = true;
 			}else{
@@ -618,10 +619,10 @@ public class TMenuSelectLevel : MonoBehaviour {
 				LockHidden.renderer.enabled = false;
 			}
 		}else if((count-2) < 0){
-			centerImage[(dataProperties.Length-1)].renderer.enabled = true;
-			centerImage[(dataProperties.Length-1)].transform.localScale = scaleBGStage;
-			centerImage[(dataProperties.Length-1)].transform.position = positionStageHiddenLeft;
-			if(saveDatas[(dataProperties.Length-1)].locked){
+			centerImage[(dataProperties.Length+count-2)].renderer.enabled = true;
+			centerImage[(dataProperties.Length+count-2)].transform.localScale = scaleBGStage;
+			centerImage[(dataProperties.Length+count-2)].transform.position = positionStageHiddenLeft;
+			if(saveDatas[(dataProperties.Length+count-2)].locked && !save.metMedalRequirement(save.currentMode,(dataProperties.Length+count-2))){
 				MaskHidden.renderer.enabled = true;
 				LockHidden.renderer.enabled = true;
 			}else{
@@ -632,7 +633,7 @@ public class TMenuSelectLevel : MonoBehaviour {
 			centerImage[(count-2)].renderer.enabled = true;
 			centerImage[(count-2)].transform.localScale = scaleBGStage;
 			centerImage[(count-2)].transform.position = positionStageHiddenLeft;
-			if(saveDatas[(count-2)].locked){
+			if(saveDatas[(count-2)].locked && !save.metMedalRequirement(save.currentMode,(count-2))){
 				MaskHidden.renderer.enabled = true;
 				LockHidden.renderer.enabled = true;
 			}else{
@@ -653,7 +654,7 @@ public class TMenuSelectLevel : MonoBehaviour {
 			centerImage[1].renderer.enabled = true;
 			centerImage[1].transform.localScale = scaleBGStage;
 			centerImage[1].transform.position = positionStageHiddenRight;
-			if(saveDatas[1].locked){
+			if(saveDatas[1].locked && !save.metMedalRequirement(save.currentMode,1)){
 				MaskHidden.renderer.enabled = true;
 				LockHidden.renderer.enabled = true;
 			}else{
@@ -664,7 +665,7 @@ public class TMenuSelectLevel : MonoBehaviour {
 			centerImage[0].renderer.enabled = true;
 			centerImage[0].transform.localScale = scaleBGStage;
 			centerImage[0].transform.position = positionStageHiddenRight;
-			if(saveDatas[0].locked){
+			if(saveDatas[0].locked && !save.metMedalRequirement(save.currentMode,0)){
 				MaskHidden.renderer.enabled = true;
 				LockHidden.renderer.enabled = true;
 			}else{
@@ -675,7 +676,7 @@ public class TMenuSelectLevel : MonoBehaviour {
 			centerImage[(count+2)].renderer.enabled = true;
 			centerImage[(count+2)].transform.localScale = scaleBGStage;
 			centerImage[(count+2)].transform.position = positionStageHiddenRight;
-			if(saveDatas[(count+2)].locked){
+			if(saveDatas[(count+2)].locked && !save.metMedalRequirement(save.currentMode,(count+2))){
 				MaskHidden.renderer.enabled = true;
 				LockHidden.renderer.enabled = true;
 			}else{

@@ -124,11 +124,11 @@ public class TMenuStageStatus : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (Input.GetKeyDown(KeyCode.Escape)) {
-			// With no shop open this goes back, then also reaches the back call below, so a single
-			// press can request the scene load twice.
+			// With no shop open this goes back and returns before the back call below.
 			if (shopScreenScript == null) {
 				onBackHandler();
 				print("Stage status back: nulls");
+				return;
 			}
 			if (shopScreenScript != null && (shopScreenScript.focused || shopScreenScript.messageScreenFocused)) {
 				return;

@@ -98,6 +98,7 @@ public class TMenuUpgrade : MonoBehaviour {
 			if (shopScreenScript == null && needMoreDNAScreenScript == null) {
 				onBackHandler();
 				print("Upgrade Monster back: nulls");
+				return;
 			}
 			if (shopScreenScript != null && (shopScreenScript.focused || shopScreenScript.messageScreenFocused)) {
 				return;

@@ -336,6 +336,17 @@ public class MenuTests : GameTest {
 		Engine.frames(1);
 		Assert.Null(GameObject.Find("MenuTheme(Clone)"));
 		Assert.NotNull(GameObject.Find("StageTheme(Clone)"));
+		// A track destroyed by a call or with its scene is made again when its path is asked for.
+		SoundManager.instance().destroyOldTrack();
+		SoundManager.instance().setMusicTrack("Prefabs/Music/StageTheme");
+		Engine.frames(1);
+		Assert.NotNull(GameObject.Find("StageTheme(Clone)"));
+		Engine.register("Prefabs/Music/Jingle", Engine.prefab("Jingle"));
+		SoundManager.instance().setMusicTrack("Prefabs/Music/Jingle");
+		Application.LoadLevel("mainMenu");
+		Engine.frames(1);
+		SoundManager.instance().setMusicTrack("Prefabs/Music/Jingle");
+		Assert.NotNull(GameObject.Find("Jingle(Clone)"));
 
 		GameObject fps = obj("FPS");
 		tk2dTextMesh fpsText = fps.AddComponent<tk2dTextMesh>();

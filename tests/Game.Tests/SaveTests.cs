@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Xml;
 using UnityEngine;
 using Xunit;
@@ -72,6 +73,28 @@ public class SaveTests : GameTest {
 		Assert.False(world.locked);
 		Assert.Equal(66, world.datas[1].scoreDino);
 		Assert.True(world.datas[1].perfect);
+	}
+
+	[Fact]
+	public void savesOfTheNormalSurvivalVersionOrWithoutAVersionAreResetAndLoad() {
+		// resetData rewrites the slot, and the load then reads that file.
+		SaveDataManager sm = SaveDataManager.instance();
+		sm.createNewSaveData();
+		sm.dna = 77;
+		sm.CURRENT_VERSION = SaveDataManager.EVersion.VERSION_NORMAL_SURVIVAL;
+		sm.saveData();
+		reload();
+		Assert.Equal(0, SaveDataManager.instance().dna);
+
+		string path = DataGame.getSaveGameSlotFilePath(0);
+		XmlDocument doc = DataGame.getXmlDocFromFile(path);
+		XmlNode general = doc.SelectSingleNode("saveGame/general");
+		general.Attributes.RemoveNamedItem("currentVersion");
+		general.Attributes["dna"].Value = "77";
+		string key = (string)typeof(DataGame).GetField("key", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		File.WriteAllText(path, TEncryptor.encryptAndEncodeToBase64(DataGame.xmlToString(doc), key));
+		reload();
+		Assert.Equal(0, SaveDataManager.instance().dna);
 	}
 
 	[Fact]
