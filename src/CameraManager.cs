@@ -79,11 +79,11 @@ public class CameraManager : MonoBehaviour {
 
 	/// <summary>
 	/// Tweens each offset axis separately. Following is not paused, so the camera keeps tracking
-	/// while the offset eases. iTween.Stop here also cancels any pending MoveTo, whose completion
-	/// callback would re-enable following.
+	/// while the offset eases. Only value tweens are stopped, so a pending MoveTo still completes
+	/// and re-enables following.
 	/// </summary>
 	public void animateOffset(float x, float y, float z, float animationDuration){
-		iTween.Stop(gameObject);
+		iTween.Stop(gameObject, "value");
 		// Only the X tween carries the completion callback; all three share a duration, so one is
 		// enough.
 		iTween.ValueTo(gameObject,iTween.Hash("from",offset.x,"to",x,"time",animationDuration, "onupdatetarget", gameObject, "onupdate","updateOffsetXHandler","oncompletetarget",gameObject,"oncomplete", "completedOffsetHandler"));
@@ -161,7 +161,7 @@ public class CameraManager : MonoBehaviour {
 	public void setCameraYFromObject(GameObject obj, float offsetY){
 		if (obj!=null){
 			cameraPosition.x = transform.position.x;
-			cameraPosition.y = obj.transform.position.y + offset.y + superOffset.y;
+			cameraPosition.y = obj.transform.position.y + offsetY + superOffset.y;
 			cameraPosition.z = transform.position.z;
 		}
 		// Assigned even when obj is null, which snaps the camera back to the last cached
@@ -174,9 +174,8 @@ public class CameraManager : MonoBehaviour {
 			if (!followingOnlyY){
 				cameraPosition.x = objectToFollow.transform.position.x + offset.x;
 
-				// Adds offset.z to the live z every frame, so a nonzero offset.z drifts the camera
-				// along z while following an object.
-				cameraPosition.z = transform.position.z + offset.z;
+				// From the fixed base z, as for a character, so offset.z does not accumulate.
+				cameraPosition.z = _baseZ + offset.z;
 			}
 			if (objectToFollow.transform.position.y + offset.y > LIMIT_BOT_POSITION){
 

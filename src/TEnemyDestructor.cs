@@ -176,8 +176,8 @@ public class TEnemyDestructor:MonoBehaviour{
 	}
 	
 	/// <summary>
-	/// explosionType is read by isExplosionLowGraphics before it is reassigned, so the low-graphics
-	/// test uses the previous type, not data.explosionType.
+	/// explosionType takes data.explosionType before isExplosionLowGraphics tests it, so low
+	/// graphics swaps the new type, not the previous one.
 	/// </summary>
 	public void copyFrom(TEnemyDestructorData data){
 		points = data.points;
@@ -198,6 +198,7 @@ public class TEnemyDestructor:MonoBehaviour{
 		minVelocityY = data.minVelocityY;
 		maxVelocityY = data.maxVelocityY;
 		deathType = data.deathType;
+		explosionType = data.explosionType;
 		if (isExplosionLowGraphics()) {
 			explosionType = EExplosionType.EXPLOSION_TYPE_NORMAL;
 		} else {
@@ -390,8 +391,8 @@ public class TEnemyDestructor:MonoBehaviour{
 							killPlayer(deathType);
 						}
 					}
-					// An action hitbox whose parent has no TCharacter still destroys the enemy.
-					if (other.gameObject.transform.parent.GetComponent<TCharacter>()==null && other.CompareTag("actionHitbox")) {
+					// An action hitbox whose parent has no TCharacter still destroys the enemy, once.
+					if (objectToDestroy == null && other.gameObject.transform.parent.GetComponent<TCharacter>()==null && other.CompareTag("actionHitbox")) {
 						destroyObject();
 					}
 				}

@@ -48,9 +48,9 @@ public class TFinishStage : TTrigger {
 		buildingSpriteTk2d = buildingSprite.GetComponent<tk2dAnimatedSprite>();
 		
 		explosionBombPrefab = Resources.Load("Prefabs/General/ExplosionNoSound") as GameObject;
-		explosionBombSound1Prefab = (Resources.Load("Prefabs/Sounds/ExplosionShort1Sound") as GameObject).audio;
-		explosionBombSound2Prefab = (Resources.Load("Prefabs/Sounds/ExplosionShort2Sound") as GameObject).audio;
-		explosionBombSound3Prefab = (Resources.Load("Prefabs/Sounds/ExplosionShort3Sound") as GameObject).audio;
+		explosionBombSound1Prefab = PoolManager.Pools["SpawningPool"].Spawn((Resources.Load("Prefabs/Sounds/ExplosionShort1Sound") as GameObject).transform).audio;
+		explosionBombSound2Prefab = PoolManager.Pools["SpawningPool"].Spawn((Resources.Load("Prefabs/Sounds/ExplosionShort2Sound") as GameObject).transform).audio;
+		explosionBombSound3Prefab = PoolManager.Pools["SpawningPool"].Spawn((Resources.Load("Prefabs/Sounds/ExplosionShort3Sound") as GameObject).transform).audio;
 		
 		addTagToWhoTriggers(TAG_PLAYER);
 		
@@ -178,9 +178,9 @@ public class TFinishStage : TTrigger {
 		float rangeY = buildingSpriteTk2d.GetBounds().size.y;
 		playExplosionSound();
 		for (int i=0; i<count; i++) {
-			createBombExplosion(Random.Range(-rangeX,rangeX) , Random.Range(0,0.5f) , Random.Range(explosions.transform.position.z-0.01f , explosions.transform.position.z+0.01f), 2.0f);
+			createBombExplosion(Random.Range(-rangeX,rangeX) , Random.Range(0,0.5f) , Random.Range(explosions.transform.position.z-0.01f , explosions.transform.position.z+0.01f) - transform.position.z, 2.0f);
 			if (Random.Range(0, 1.0f)>0.5f) {
-				createBombExplosion(Random.Range(-rangeX,rangeX) , Random.Range(0,rangeY) , Random.Range(buildingSpriteTk2d.transform.position.z-0.01f , buildingSpriteTk2d.transform.position.z-0.02f), Random.Range(0.5f,1.5f));
+				createBombExplosion(Random.Range(-rangeX,rangeX) , Random.Range(0,rangeY) , Random.Range(buildingSpriteTk2d.transform.position.z-0.01f , buildingSpriteTk2d.transform.position.z-0.02f) - transform.position.z, Random.Range(0.5f,1.5f));
 			}
 			// With count 4 a burst lasts about 0.1 seconds.
 			yield return new WaitForSeconds(0.025f);

@@ -237,10 +237,10 @@ public class TKamikazeJet : TUnit
     }
     public override void killUnit()
     {
-        // The guard prevents a double despawn of the parent. alive is not set false in the shown
-        // code.
+        // The guard prevents a double despawn of the parent.
         if(alive)
         {
+            this.alive = false;
             base.killUnit();
             
             this.killWarning();

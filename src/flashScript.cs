@@ -26,9 +26,10 @@ public class FlashScript : MonoBehaviour {
 		flashSprite.renderer.enabled = true;
 		spriteColor.a = 0;
 		flashSprite.color = spriteColor;
-		// Stops any fade-in or fade-out still running on the sprite, so the old tween no longer
-		// drives the alpha.
+		// Stops any fade-in, hold or fade-out still running on the sprite, so the old flash no
+		// longer drives the alpha.
 		iTween.Stop (flashSprite.gameObject);
+		StopAllCoroutines();
 		// iTween passes only one value to the completion handler, so the solid and fade-out
 		// durations travel together in a Vector2 (x = solid, y = fade-out).
 		Vector2 args = new Vector2(durationSolid, durationEnd);

@@ -44,6 +44,10 @@ public class iTween : MonoBehaviour {
 	public static void Stop(GameObject target) {
 		foreach (iTween tween in target.GetComponents<iTween>()) tween.stop();
 	}
+	/// <summary>Removes the object's tweens of one kind ("value") only.</summary>
+	public static void Stop(GameObject target, string type) {
+		foreach (iTween tween in target.GetComponents<iTween>()) if (tween.what == type) tween.stop();
+	}
 
 	static void launch(GameObject target, string what, string how, Hashtable hash) {
 		iTween tween = target.AddComponent<iTween>();

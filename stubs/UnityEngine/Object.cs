@@ -107,6 +107,9 @@ namespace UnityEngine {
 		public void StopCoroutine(string methodName) {
 			foreach (Engine.Routine r in routines) if (r.methodName == methodName) r.done = true;
 		}
+		public void StopAllCoroutines() {
+			foreach (Engine.Routine r in routines) r.done = true;
+		}
 	}
 
 	public sealed class GameObject : Object {

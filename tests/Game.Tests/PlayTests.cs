@@ -124,7 +124,7 @@ public class PlayTests : GameTest {
 		units.busData = data(TEnemyDestructor.EExplosionType.EXPLOSION_TYPE_BOMB, 100, 10);
 		string plain = "enemyHitbox", damager = "enemyDamagerHitbox", superDamager = "enemySuperDamagerHitbox";
 		Transform crowd = section(("plain", plain), ("damager", damager), ("spat", damager), ("superDamager", superDamager), ("invulnerable", damager),
-			("slashed", damager), ("brushed", damager), ("slashing", superDamager), ("touched", damager));
+			("slashed", damager), ("brushed", damager), ("slashing", superDamager), ("touched", damager), ("burnt", damager));
 		unit(crowd.gameObject, "bomb", typeof(TBus), damager, 10);
 		ready(stage);
 		TCharacter c = stage.character;
@@ -151,6 +151,7 @@ public class PlayTests : GameTest {
 		Assert.True(c.hitting);
 		// Dashing: the attack breaks a damager, the body no longer dies to it; a super damager kills.
 		hit(stage, "slashed", "hitboxAction", true, false);
+		hit(stage, "burnt", flame.collider, true, false);
 		hit(stage, "brushed", "hitboxPlayer", false, false);
 		hit(stage, "slashing", "hitboxAction", false, true);
 		until(() => stage.cameraManager.following, 150);

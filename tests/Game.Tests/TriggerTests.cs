@@ -209,7 +209,12 @@ public class TriggerTests : GameTest {
 		// An offset's depth is kept within 3 either way.
 		part("Zoom", 13, 0).AddComponent<TCameraZoomer>().offset = new Vector3(3, 1, 5);
 		part("Reset", 35, 0).AddComponent<TCameraReset>();
+		part("EarlyReset", 10, 0).AddComponent<TCameraReset>();
 
+		// A reset while the camera moves to the monster for the countdown: it follows when there.
+		until(() => game.character != null && !game.cameraManager.following);
+		touch(live("EarlyReset"), game.character.controller);
+		until(() => game.cameraManager.following);
 		runTo(11);
 		TCharacter monster = game.character;
 		touch(live("JumpStar"), monster.controller);
@@ -477,6 +482,7 @@ public class TriggerTests : GameTest {
 		GameObject blasts = live("Explosions");
 		Transform sinking = live("BuildingSprite").transform;
 		Assert.Equal(0.5f, sinking.localPosition.z);
+		until(() => Array.Exists(game.pool.GetComponentsInChildren<AudioSource>(), a => a.name.StartsWith("ExplosionShort") && a.isPlaying));
 		// The camera stops; the monster runs on out of sight, then stops.
 		float cameraX = game.camera.transform.position.x;
 		until(() => monster.flixelPhysics.velocityX == 0);
