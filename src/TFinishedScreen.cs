@@ -489,7 +489,7 @@ public class TFinishedScreen : MonoBehaviour {
 		finalScoreSound.transform.localPosition = new Vector3(0,0,0);		
 		
 		// comprueba que hay dna para sumar y comience el sonido de conteo de puntuación
-		if(fEnemiesDNA != 0 && fScoreDNA != 0 && fCollectedDNA != 0 && fComboMultiplicatorDNA <= 1 && fTotalDNA != 0) {
+		if(fEnemiesDNA != 0 || fScoreDNA != 0 || fCollectedDNA != 0 || fComboMultiplicatorDNA > 1 || fTotalDNA != 0) {
 			loopScoreAudio = true;
 		}
 		
@@ -550,10 +550,11 @@ public class TFinishedScreen : MonoBehaviour {
 	
 	/// <summary>
 	/// The stored best score must still be the value from before this run. For that reason Start
-	/// calls this before saveData overwrites the best score. Characters without a case here get no
-	/// medal bonus, even though saveData does store their scores.
+	/// calls this before saveData overwrites the best score. Characters without a case here, and a
+	/// screen reached with no level data, get no medal bonus.
 	/// </summary>
 	public int calculateBonusMedalDna() {
+		if(data.levelData == null) return 0;
 		switch(data.currentCharacter) {
 			case ECharacter.CHARACTER_DINO:
 				return getBonusDNAPerMedal(data.levelData.scoreDino);
@@ -561,6 +562,10 @@ public class TFinishedScreen : MonoBehaviour {
 				return getBonusDNAPerMedal(data.levelData.scoreNaga);
 			case ECharacter.CHARACTER_FLY:
 				return getBonusDNAPerMedal(data.levelData.scoreFly);
+			case ECharacter.CHARACTER_BEAR:
+				return getBonusDNAPerMedal(data.levelData.scoreBear);
+			case ECharacter.CHARACTER_HYDRA:
+				return getBonusDNAPerMedal(data.levelData.scoreHydra);
 			default:
 				print("Character not found: " + this);
 				return 0;
@@ -646,7 +651,7 @@ public class TFinishedScreen : MonoBehaviour {
 			}
 	
 			// Solo marca como completado el nivel si obtiene el bronce
-			if(fScore > data.levelProperties.scoreBronze) data.levelData.completed = true;
+			if(fScore >= data.levelProperties.scoreBronze) data.levelData.completed = true;
 			
 			// registra el evento de fin de fase con los datos de monstruo y puntuación
 			Dictionary<string, string> dic = new Dictionary<string, string>();

@@ -266,7 +266,7 @@ public class TFinishedScreenLost : MonoBehaviour
 		finalScoreSound.transform.parent = this.transform;
 		finalScoreSound.transform.localPosition = new Vector3 (0, 0, 0);
 
-		if (fEnemiesDNA != 0 && fScoreDNA != 0 && fCollectedDNA != 0 && fComboMultiplicatorDNA <= 1 && fTotalDNA != 0) {
+		if (fEnemiesDNA != 0 || fScoreDNA != 0 || fCollectedDNA != 0 || fComboMultiplicatorDNA > 1 || fTotalDNA != 0) {
 			loopScoreAudio = true;
 		}
 

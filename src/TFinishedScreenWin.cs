@@ -331,7 +331,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		
 		//ENEMIES DNA
-		fEnemiesDNA = Mathf.RoundToInt((float)(player.enemyCounter/NUMBER_OF_ENEMIES_FOR_DNA));
+		fEnemiesDNA = Mathf.RoundToInt((float)player.enemyCounter/NUMBER_OF_ENEMIES_FOR_DNA);
 		
 		
 		fEnemiesDNA = Mathf.RoundToInt(fEnemiesDNA*DNA_MULTIPLICATOR*dnaMultiplicator);
@@ -510,6 +510,10 @@ public class TFinishedScreenWin : MonoBehaviour {
 	
 	public int calculateBonusMedalDna(){
 		
+		if(data.levelData == null){
+			return 0;
+		}
+		
 		switch (data.currentCharacter) {
 			case ECharacter.CHARACTER_DINO:
 				return getBonusDNAPerMedal(data.levelData.scoreDino);
@@ -517,6 +521,10 @@ public class TFinishedScreenWin : MonoBehaviour {
 				return getBonusDNAPerMedal(data.levelData.scoreNaga);
 			case ECharacter.CHARACTER_FLY:
 				return getBonusDNAPerMedal(data.levelData.scoreFly);
+			case ECharacter.CHARACTER_BEAR:
+				return getBonusDNAPerMedal(data.levelData.scoreBear);
+			case ECharacter.CHARACTER_HYDRA:
+				return getBonusDNAPerMedal(data.levelData.scoreHydra);
 			default:
 				print("Character not found: " + this);
 				return 0;
@@ -657,9 +665,9 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		iTween.ValueTo ( this.gameObject, iTween.Hash("from", 0, "to", fScore, "time", scoreAnimationTime, "onupdatetarget",this.gameObject,"onupdate","updateScoreText", "oncompletetarget",this.gameObject,"oncomplete","completedScoreTextHandler"));
 		
-		// The looping count sound plays only when every source is non-zero. Update restarts the
-		// sound whenever it stops while this flag is set.
-		if(fEnemiesDNA != 0 && fScoreDNA != 0 && fCollectedDNA != 0 && fComboMultiplicatorDNA >= 1.0f && fTotalDNA != 0){
+		// The looping count sound plays when any source is non-zero. Update restarts the sound
+		// whenever it stops while this flag is set.
+		if(fEnemiesDNA != 0 || fScoreDNA != 0 || fCollectedDNA != 0 || fComboMultiplicatorDNA > 1.0f || fTotalDNA != 0){
 			
 			loopScoreAudio = true;
 		}

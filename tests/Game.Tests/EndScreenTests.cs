@@ -35,8 +35,8 @@ public class EndScreenTests : GameTest {
 	}
 
 	/// <summary>The end screen T on a stage with bronze 50000, silver 100000 and gold 200000, after a run of
-	/// that monster whose best was `best`, shown as TPlayer shows it and run for `seconds`.</summary>
-	void finish<T>(SaveDataManager.ECurrentMode mode, ECharacter monster, int best, int score, int enemies, int dna, float comboTime, float seconds) where T : MonoBehaviour {
+	/// that monster whose best was `best`, shown as TPlayer shows it and run for `seconds`; unless `chosen`, no stage was chosen.</summary>
+	void finish<T>(SaveDataManager.ECurrentMode mode, ECharacter monster, int best, int score, int enemies, int dna, float comboTime, float seconds, bool chosen = true) where T : MonoBehaviour {
 		GameObject prefab = screenPrefab<T>();
 
 		GlobalData data = GlobalData.instance();
@@ -46,7 +46,8 @@ public class EndScreenTests : GameTest {
 		data.levelProperties.worldImage = Engine.prefab("World");
 		data.levelProperties.worldImage.AddComponent<tk2dSprite>();
 		data.levelData = level = (mode == SURVIVAL ? save.datasSurvival : save.datasNormal)[0];
-		if (monster == ECharacter.CHARACTER_DINO) level.scoreDino = best; else level.scoreNaga = best;
+		if (monster == ECharacter.CHARACTER_DINO) level.scoreDino = best; else if (monster == ECharacter.CHARACTER_NAGA) level.scoreNaga = best; else level.scoreBear = best;
+		if (!chosen) { data.levelProperties = null; data.levelData = null; }
 
 		// Only the run's totals are read from the Player; its Start would build a stage's HUD.
 		TPlayer player = obj("Player").AddComponent<TPlayer>();
@@ -110,7 +111,7 @@ public class EndScreenTests : GameTest {
 		SaveDataManager.instance().loadData();
 		CommonSaveData saved = (save.currentMode == SURVIVAL ? SaveDataManager.instance().datasSurvival : SaveDataManager.instance().datasNormal)[0];
 		Assert.Equal(dna, SaveDataManager.instance().dna);
-		Assert.Equal(best, saved.scoreDino + saved.scoreNaga);
+		Assert.Equal(best, saved.scoreDino + saved.scoreNaga + saved.scoreBear + saved.scoreHydra);
 		Assert.Equal(completed, saved.completed);
 	}
 
@@ -119,9 +120,9 @@ public class EndScreenTests : GameTest {
 	const int SCORE = 135000, ENEMIES = 250, COLLECTED = 4;
 	const float COMBO = 25f;
 
-	[Fact]
-	public void survivalScreenCountsTheDNAAndSavesTheBestScore() {
-		finish<TFinishedScreen>(SURVIVAL, ECharacter.CHARACTER_DINO, 0, SCORE, ENEMIES, COLLECTED, COMBO, 6f);
+	[Theory, InlineData(ECharacter.CHARACTER_DINO), InlineData(ECharacter.CHARACTER_HYDRA)]
+	public void survivalScreenCountsTheDNAAndSavesTheBestScore(ECharacter monster) {
+		finish<TFinishedScreen>(SURVIVAL, monster, 0, SCORE, ENEMIES, COLLECTED, COMBO, 6f);
 		int enemies = 2 * 3, score = 3 * 3, collected = COLLECTED * 3, medals = 25 + 50, total = (enemies + score + collected) * 3 + medals;
 		Assert.Equal($"{enemies} {score} {collected} x3  {medals} {total}", rows());
 		Assert.Equal(SCORE.ToString(), shown("FinalScoreNumber"));
@@ -141,6 +142,13 @@ public class EndScreenTests : GameTest {
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Theory, InlineData(false), InlineData(true)]
+	public void withNoStageChosenTheScreenStillStartsAndItsButtonsWork(bool win) {
+		if (win) finish<TFinishedScreenWin>(NORMAL, ECharacter.CHARACTER_DINO, 0, SCORE, ENEMIES, COLLECTED, COMBO, 10f, false);
+		else finish<TFinishedScreen>(SURVIVAL, ECharacter.CHARACTER_DINO, 0, SCORE, ENEMIES, COLLECTED, COMBO, 6f, false);
+		backAndRetry();
+	}
+
 	[Fact]
 	public void lostScreenPaysAQuarterAndKeepsTheBestScore() {
 		finish<TFinishedScreenLost>(NORMAL, ECharacter.CHARACTER_DINO, 0, SCORE, ENEMIES, COLLECTED, COMBO, 6f);
@@ -151,10 +159,10 @@ public class EndScreenTests : GameTest {
 		assertSaved(10 + total, 0, false);
 	}
 
-	[Fact]
-	public void winScreenAddsTheFinishBonusAndOnlyTheMedalNewlyReached() {
+	[Theory, InlineData(ECharacter.CHARACTER_NAGA), InlineData(ECharacter.CHARACTER_BEAR)]
+	public void winScreenAddsTheFinishBonusAndOnlyTheMedalNewlyReached(ECharacter monster) {
 		// The best was already bronze, so only silver pays.
-		finish<TFinishedScreenWin>(NORMAL, ECharacter.CHARACTER_NAGA, 50000, SCORE, ENEMIES, COLLECTED, COMBO, 10f);
+		finish<TFinishedScreenWin>(NORMAL, monster, 50000, SCORE, ENEMIES, COLLECTED, COMBO, 10f);
 		int parts = 2 * 3 + 3 * 3 + COLLECTED * 3, finishBonus = (int)Math.Round(parts * 0.75) + 10;
 		int total = (int)Math.Round((parts * 0.25 + finishBonus) * 3) + 50;
 		// Each part is shown as its quarter: 6/4 -> 2, 9/4 -> 2, 12/4 -> 3.
