@@ -34,7 +34,7 @@ public class DoodadSpawnerTrigger : TTrigger
         if(objectForSpawn != null)
         {
             // The spawned doodad places itself in OnSpawned, so no position is passed here.
-            Transform doodad = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(this.objectForSpawn.transform));
+            PoolManager.Pools["SpawningPool"].Spawn(this.objectForSpawn.transform);
         }
         else
         {

@@ -144,7 +144,7 @@ public class TShipDoodad : MonoBehaviour
         this.physicsScript = GetComponent<FlixelPhysics>();
         this.sprite = GetComponent<tk2dAnimatedSprite>();
         this.movementSoundPrefab = (GameObject)Resources.Load("Prefabs/Sounds/ShipDoodadSound");
-        this.movementSound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(this.movementSoundPrefab.transform)).audio;
+        this.movementSound = PoolManager.Pools["SpawningPool"].Spawn(this.movementSoundPrefab.transform).audio;
         
         this.getCharacter();
     }
@@ -201,7 +201,7 @@ public class TShipDoodad : MonoBehaviour
     
                 if(this.renderer.IsVisibleFrom(Camera.main))
                 {
-                    ((Camera)Camera.mainCamera).GetComponent<CameraManager>().shakeCamera(0f, 0.25f, 0, 0.5f);
+                    Camera.mainCamera.GetComponent<CameraManager>().shakeCamera(0f, 0.25f, 0, 0.5f);
                 
                     // The sound is spawned once in Awake and reused for each pass.
                     this.movementSound.Play();

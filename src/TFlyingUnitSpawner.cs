@@ -37,11 +37,11 @@ public class TFlyingUnitSpawner : MonoBehaviour
         // With no prefabs nothing is spawned, and no sound plays either.
         if (this.flyingUnitsPrefabs.Length != 0)
         {
-            GameObject obj2 = this.flyingUnitsPrefabs[UnityEngine.Random.Range(0, this.flyingUnitsPrefabs.Length)];
-            Transform transform = PoolManager.Pools["SpawningPool"].Spawn(obj2.transform);
-            transform.position = base.transform.position;
+            GameObject unitPrefab = this.flyingUnitsPrefabs[UnityEngine.Random.Range(0, this.flyingUnitsPrefabs.Length)];
+            Transform unit = PoolManager.Pools["SpawningPool"].Spawn(unitPrefab.transform);
+            unit.position = base.transform.position;
             // Spawned units go under the "IntroObjects" object found in Start.
-            transform.parent = this.introObjects.transform;
+            unit.parent = this.introObjects.transform;
             // Sound is optional: a null or empty soundPrefabs array skips it.
             if ((this.soundPrefabs != null) && (this.soundPrefabs.Length > 0))
             {

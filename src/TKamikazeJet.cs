@@ -55,10 +55,10 @@ public class TKamikazeJet : TUnit
     {
         base.TStart();
         // Sounds are spawned once in TStart and reused for each pass, not respawned on recycle.
-        this.backSound = (AudioSource)((Transform)PoolManager.Pools["SpawningPool"].Spawn(this.backSoundPrefab.transform)).audio;
+        this.backSound = PoolManager.Pools["SpawningPool"].Spawn(this.backSoundPrefab.transform).audio;
         this.backSound.transform.position = this.transform.position;
         
-        this.frontSound = (AudioSource)((Transform)PoolManager.Pools["SpawningPool"].Spawn(this.frontSoundPrefab.transform)).audio;
+        this.frontSound = PoolManager.Pools["SpawningPool"].Spawn(this.frontSoundPrefab.transform).audio;
         this.frontSound.transform.position = this.transform.position;
     }
         
@@ -257,7 +257,7 @@ public class TKamikazeJet : TUnit
     {
         if(this.warningPrefab != null)
         {
-            this.warning = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(this.warningPrefab.transform)).GetComponent<TKamikazeWarning>();
+            this.warning = PoolManager.Pools["SpawningPool"].Spawn(this.warningPrefab.transform).GetComponent<TKamikazeWarning>();
             
             this.warning.setWithCamera();
         }

@@ -61,8 +61,8 @@ public class TSectionGenerator : MonoBehaviour {
 	/// Shifts the spawn point so the prefab's "starting" marker lands on positionForStart. For
 	/// example, a marker at local (2,0,0) with a target of (10,1,0) gives a root at (8,1,0).
 	/// </summary>
-	public Vector3 getStartOffset(GameObject currentSectionPrefab, Vector3 positionForStart){
-		Transform startTransform = currentSectionPrefab.transform.FindChild("starting");
+	public Vector3 getStartOffset(GameObject sectionPrefab, Vector3 positionForStart){
+		Transform startTransform = sectionPrefab.transform.FindChild("starting");
 		if (startTransform != null){
 			Vector3 startOffset = startTransform.localPosition;
 			positionForStart.x -= startOffset.x;

@@ -150,20 +150,20 @@ public class TSectionManager : MonoBehaviour
 
 			for(int j = 0; j < sectionPrefabsL.Length; j++)
             {
-                GameObject gp = sectionPrefabsL[j];
-				if(gp.GetComponent<TSection>() != null)
+                GameObject prefab = sectionPrefabsL[j];
+				if(prefab.GetComponent<TSection>() != null)
                 {
-					createPrefabPool(gp.transform);
+					createPrefabPool(prefab.transform);
 				}
-                else if(gp.GetComponent<TCompoundSection>() != null)
+                else if(prefab.GetComponent<TCompoundSection>() != null)
                 {
-                    TCompoundSection cs = gp.GetComponent<TCompoundSection>();
+                    TCompoundSection cs = prefab.GetComponent<TCompoundSection>();
                     createPrefabPool(cs.transform);
 
                     for (int k = 0; k < cs.sections.Length; k++)
                     {
-						gp = cs.sections[k];
-						createPrefabPool(gp.transform);
+						prefab = cs.sections[k];
+						createPrefabPool(prefab.transform);
                     }
                 }
 			}
@@ -404,12 +404,11 @@ public class TSectionManager : MonoBehaviour
             if(playerScript.character.transform.position.x >= tempSection.getStart().position.x &&
                 playerScript.character.transform.position.x < tempSection.getEnd().position.x)
             {
-                TSection tempSection2 = tempSection;
                 // The bar is updated only when the player enters a different section, measured
                 // against the normal generator count minus one.
-                if(progressBar != null && standingSection != tempSection2)
+                if(progressBar != null && standingSection != tempSection)
                 {
-                    progressBar.updateBar(tempSection2.sectionIndex, levelNormal.Count - 1);
+                    progressBar.updateBar(tempSection.sectionIndex, levelNormal.Count - 1);
                 }
                 standingSection = tempSection;
                 // Reaching the back part of the window adds a section; because addSection sets

@@ -32,8 +32,8 @@ public class TSpawner : TTrigger {
 			
 			// Pooled objects may keep old state, so the spawned object's TRecyclableObject is
 			// reset right away.
-			Transform go = PoolManager.Pools["SpawningPool"].Spawn(objectForSpawn.transform);
-			TRecyclableObject recObj = go.GetComponentInChildren<TRecyclableObject>();
+			Transform spawned = PoolManager.Pools["SpawningPool"].Spawn(objectForSpawn.transform);
+			TRecyclableObject recObj = spawned.GetComponentInChildren<TRecyclableObject>();
 			if (recObj!=null) {
 				recObj.recycle();
 			}
