@@ -34,7 +34,7 @@ public class AnimationKiller : MonoBehaviour
         if (soundPrefabs != null && soundPrefabs.Length > 0)
         {
             // The sound comes from the same pool and is moved to this object's position.
-            AudioSource sound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(soundPrefabs[Random.Range(0, soundPrefabs.Length)].transform)).audio;
+            AudioSource sound = PoolManager.Pools["SpawningPool"].Spawn(soundPrefabs[Random.Range(0, soundPrefabs.Length)].transform).audio;
             sound.transform.position = gameObject.transform.position;
             sound.Play();
         }

@@ -29,14 +29,14 @@ public class FlixelPhysics : MonoBehaviour {
 	/// <summary>
 	/// These wide default bounds leave velocity effectively unclamped unless they are set lower.
 	/// </summary>
-	[HideInInspector]public	float minVelocityX = -100000; //! does attribute [from flixel] minimum limit of change velocity by acceleration in X axis limit terminal velocity 
-	[HideInInspector]public	float minVelocityY = -100000; // [from flixel] minimum limit of change velocity by acceleration in Y axis limit terminal velocity 
-	[HideInInspector]public	float minVelocityZ = -100000; // [from flixel] minimum limit of change velocity by acceleration in Z axis limit terminal velocity 
-	[HideInInspector]public	float maxVelocityX = 100000;  //! does attribute [from flixel] maximum limit of change velocity by acceleration in X axis limit terminal velocity 
-	[HideInInspector]public	float maxVelocityY = 100000;  // [from flixel] maximum limit of change velocity by acceleration in Y axis limit terminal velocity 
-	[HideInInspector]public	float maxVelocityZ = 100000;  // [from flixel] maximum limit of change velocity by acceleration in Z axis limit terminal velocity 
-	[HideInInspector]public	float minAngular = -100000;   //! does attribute [from flixel] minimum allowed value for angularVelocity
-	[HideInInspector]public	float maxAngular = 100000;    //! does attribute [from flixel] maximum allowed value for angularVelocity
+	[HideInInspector]public	float minVelocityX = -TUtils.DEFAULT_MIN_MAX_VALUE; //! does attribute [from flixel] minimum limit of change velocity by acceleration in X axis limit terminal velocity 
+	[HideInInspector]public	float minVelocityY = -TUtils.DEFAULT_MIN_MAX_VALUE; // [from flixel] minimum limit of change velocity by acceleration in Y axis limit terminal velocity 
+	[HideInInspector]public	float minVelocityZ = -TUtils.DEFAULT_MIN_MAX_VALUE; // [from flixel] minimum limit of change velocity by acceleration in Z axis limit terminal velocity 
+	[HideInInspector]public	float maxVelocityX = TUtils.DEFAULT_MIN_MAX_VALUE;  //! does attribute [from flixel] maximum limit of change velocity by acceleration in X axis limit terminal velocity 
+	[HideInInspector]public	float maxVelocityY = TUtils.DEFAULT_MIN_MAX_VALUE;  // [from flixel] maximum limit of change velocity by acceleration in Y axis limit terminal velocity 
+	[HideInInspector]public	float maxVelocityZ = TUtils.DEFAULT_MIN_MAX_VALUE;  // [from flixel] maximum limit of change velocity by acceleration in Z axis limit terminal velocity 
+	[HideInInspector]public	float minAngular = -TUtils.DEFAULT_MIN_MAX_VALUE;   //! does attribute [from flixel] minimum allowed value for angularVelocity
+	[HideInInspector]public	float maxAngular = TUtils.DEFAULT_MIN_MAX_VALUE;    //! does attribute [from flixel] maximum allowed value for angularVelocity
 	[HideInInspector]public	bool physicsEnabled = true;   //! enables physics updates if true
 
 	protected	Vector3 		movement;
@@ -126,10 +126,10 @@ public class FlixelPhysics : MonoBehaviour {
 
 	protected void updateMotion() {
 		float velocityDelta;
-		float dt; 
-		float angD;
+		float displacement; 
+		float angleDelta;
 		
-		angD = 0;
+		angleDelta = 0;
 		// Reset every step so that movement holds only this step's displacement.
 		movement.x = 0;
 		movement.y = 0;
@@ -141,43 +141,43 @@ public class FlixelPhysics : MonoBehaviour {
 		// at 20.
 		velocityDelta = (TUtils.computeVelocity(angularVelocity,angularAcceleration,angularDrag,minAngular,maxAngular) - angularVelocity)/2;
 		angularVelocity += velocityDelta;
-		angD += angularVelocity*Time.deltaTime;
+		angleDelta += angularVelocity*Time.deltaTime;
 		angularVelocity += velocityDelta;
 		
 		velocityDelta = (TUtils.computeVelocity(velocityX,accelerationX,dragX,minVelocityX,maxVelocityX) - velocityX)/2;
 		velocityX += velocityDelta;
-		dt = velocityX*Time.deltaTime;
+		displacement = velocityX*Time.deltaTime;
 		velocityX += velocityDelta;
-		movement.x += dt;
+		movement.x += displacement;
 		
 		// Only the Y axis passes gravity into the velocity computation.
 		velocityDelta = (TUtils.computeVelocity(velocityY,accelerationY,dragY,minVelocityY,maxVelocityY,gravity) - velocityY)/2;
 		velocityY += velocityDelta;
-		dt = velocityY*Time.deltaTime;
+		displacement = velocityY*Time.deltaTime;
 		velocityY += velocityDelta;
 		
-		movement.y += dt;
+		movement.y += displacement;
 		
 		velocityDelta = (TUtils.computeVelocity(velocityZ,accelerationZ,dragZ,minVelocityZ,maxVelocityZ) - velocityZ)/2;
 		velocityZ += velocityDelta;
-		dt = velocityZ*Time.deltaTime;
+		displacement = velocityZ*Time.deltaTime;
 		velocityZ += velocityDelta;
 
-		movement.z += dt;
+		movement.z += displacement;
 		if (controller != null) {
 			// Move is skipped when there is no displacement.
 			if (movement != Vector3.zero) {
 				controller.Move (movement);
 			}
-			if (angD != 0) {
-				controller.transform.RotateAround (Vector3.back, angD * Mathf.Deg2Rad);
+			if (angleDelta != 0) {
+				controller.transform.RotateAround (Vector3.back, angleDelta * Mathf.Deg2Rad);
 			}
 		} else {
 			if (movement != Vector3.zero) {
 				transform.position = movement + transform.position;
 			}
-			if (angD != 0) {
-				transform.RotateAround (Vector3.back, angD * Mathf.Deg2Rad);
+			if (angleDelta != 0) {
+				transform.RotateAround (Vector3.back, angleDelta * Mathf.Deg2Rad);
 			}
 		}
 	}
@@ -215,13 +215,13 @@ public class FlixelPhysicsData
 	public float angularVelocity;
 	public float angularAcceleration;
 	public float angularDrag;
-	public	float minVelocityX = -100000;
-	public	float minVelocityY = -100000;
-	public	float minVelocityZ = -100000;
-	public	float maxVelocityX = 100000;
-	public	float maxVelocityY = 100000;
-	public	float maxVelocityZ = 100000;
-	public	float minAngular = -100000;
-	public	float maxAngular = 100000;
+	public	float minVelocityX = -TUtils.DEFAULT_MIN_MAX_VALUE;
+	public	float minVelocityY = -TUtils.DEFAULT_MIN_MAX_VALUE;
+	public	float minVelocityZ = -TUtils.DEFAULT_MIN_MAX_VALUE;
+	public	float maxVelocityX = TUtils.DEFAULT_MIN_MAX_VALUE;
+	public	float maxVelocityY = TUtils.DEFAULT_MIN_MAX_VALUE;
+	public	float maxVelocityZ = TUtils.DEFAULT_MIN_MAX_VALUE;
+	public	float minAngular = -TUtils.DEFAULT_MIN_MAX_VALUE;
+	public	float maxAngular = TUtils.DEFAULT_MIN_MAX_VALUE;
 	public	bool physicsEnabled = true;
 }

@@ -5,9 +5,9 @@ public class RandomFrame : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		sprite = GetComponent<tk2dAnimatedSprite> ();
-		// The integer Random.Range excludes its maximum, so f indexes a frame of the current clip.
-		int f = Random.Range(0,sprite.anim.clips[sprite.clipId].frames.Length);
-		sprite.SwitchCollectionAndSprite(sprite.anim.clips[sprite.clipId].frames[f].spriteCollection,sprite.anim.clips[sprite.clipId].frames[f].spriteId);
+		// The integer Random.Range excludes its maximum, so frameIndex indexes a frame of the current clip.
+		int frameIndex = Random.Range(0,sprite.anim.clips[sprite.clipId].frames.Length);
+		sprite.SwitchCollectionAndSprite(sprite.anim.clips[sprite.clipId].frames[frameIndex].spriteCollection,sprite.anim.clips[sprite.clipId].frames[frameIndex].spriteId);
 		}
 	
 	// Update is called once per frame

@@ -39,7 +39,7 @@ public class TCameraReset : TTrigger
             return;
         }
         
-        CameraManager cManager = ((Camera)Camera.main).GetComponent<CameraManager>();
+        CameraManager cManager = Camera.main.GetComponent<CameraManager>();
         
         if(cManager != null)
         {

@@ -53,7 +53,7 @@ public class TCameraZoomer : TTrigger
             return;
         }
         
-        CameraManager cManager = ((Camera)Camera.main).GetComponent<CameraManager>();
+        CameraManager cManager = Camera.main.GetComponent<CameraManager>();
         
         if(cManager != null)
         {

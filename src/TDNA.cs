@@ -21,8 +21,8 @@ public class TDNA : TTrigger {
 		base.TStart();
 		
 		// spawn dna sound
-		dnaSound = 	((Transform)PoolManager.Pools["SpawningPool"].Spawn(
-																	(dnaSoundPrefab as GameObject).transform)).audio;
+		dnaSound = 	PoolManager.Pools["SpawningPool"].Spawn(
+																	dnaSoundPrefab.transform).audio;
 		dnaSound.transform.position = transform.position;
 
 		if (sprite==null) {

@@ -33,20 +33,19 @@ public class TFPS : MonoBehaviour
         // rates rather than counting frames per second.
         this.accum += Time.timeScale / Time.deltaTime;
         this.frames++;
-        if ((double) this.timeleft <= 0.0)
+        if (this.timeleft <= 0f)
         {
             // Example: frames of 0.02, 0.02 and 0.04 s at timeScale 1 give (50 + 50 + 25) / 3 ≈
             // 41.67.
-            float num = this.accum / ((float) this.frames);
-            string str = string.Format("FPS {0:F2}", num);
-            this.textM.text = str;
+            float fps = this.accum / this.frames;
+            this.textM.text = string.Format("FPS {0:F2}", fps);
             this.textM.Commit();
             // Below 10 shows red, 10 up to 30 yellow, and 30 or more green.
-            if (num < 10f)
+            if (fps < 10f)
             {
                 this.textM.color = Color.red;
             }
-            else if (num < 30f)
+            else if (fps < 30f)
             {
                 this.textM.color = Color.yellow;
             }

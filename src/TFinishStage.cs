@@ -215,7 +215,7 @@ public class TFinishStage : TTrigger {
 		if (explosionBombPrefab!=null) {
 		
 			Transform explosion = PoolManager.Pools["SpawningPool"].Spawn(
-																	(explosionBombPrefab as GameObject).transform);
+																	explosionBombPrefab.transform);
 			vectorT.x = transform.position.x + offsetX;
 			vectorT.y = transform.position.y + offsetY;
 			vectorT.z = transform.position.z + offsetZ;

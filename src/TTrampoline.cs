@@ -33,8 +33,8 @@ public class TTrampoline : TTrigger {
 		base.TStart();
 		
 		// spawn trampoline sound
-		trampolineSound = 	((Transform)PoolManager.Pools["SpawningPool"].Spawn(
-																	(trampolineSoundPrefab as GameObject).transform)).audio;
+		trampolineSound = 	PoolManager.Pools["SpawningPool"].Spawn(
+																	trampolineSoundPrefab.transform).audio;
 		trampolineSound.transform.position = transform.position;
 	}
 	

@@ -52,7 +52,7 @@ public static class TUtils
     }
     public static float computeVelocity(float Velocity, float Acceleration, float Drag)
     {
-        return TUtils.computeVelocity(Velocity, Acceleration, Drag, -100000);
+        return TUtils.computeVelocity(Velocity, Acceleration, Drag, -DEFAULT_MIN_MAX_VALUE);
     }
     public static float computeVelocity(float Velocity, float Acceleration, float Drag, float Min)
     {
@@ -99,7 +99,7 @@ public static class TUtils
             // Clamping is skipped at zero velocity and when a bound equals its sentinel.
             if (Max != DEFAULT_MIN_MAX_VALUE && Velocity > Max)
                 Velocity = Max;
-            if (Min != -100000 && Velocity < Min)
+            if (Min != -DEFAULT_MIN_MAX_VALUE && Velocity < Min)
                 Velocity = Min;
         }
 
@@ -182,11 +182,11 @@ public static class TUtils
     }
 
     //busco h/ hasta en el ultimo hijo el gameobject
-    public static GameObject findChild(GameObject gc, string childName)
+    public static GameObject findChild(GameObject parent, string childName)
     {
-        // The result includes gc itself and only active children, so this returns the first match
+        // The result includes parent itself and only active children, so this returns the first match
         // in that order or null.
-        Transform[] allChildren = gc.GetComponentsInChildren<Transform>();
+        Transform[] allChildren = parent.GetComponentsInChildren<Transform>();
 
         for (int i = 0; i < allChildren.Length; i++)
         {

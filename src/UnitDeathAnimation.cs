@@ -41,12 +41,12 @@ public class UnitDeathAnimation : MonoBehaviour
     /// </summary>
     public void sendFlying()
     {
-        FlixelPhysics componentInChildren = base.GetComponentInChildren<FlixelPhysics>();
-        componentInChildren.angularVelocity = UnityEngine.Random.Range(this.minAngularVelocity, this.maxAngularVelocity);
-        componentInChildren.velocityX = UnityEngine.Random.Range(this.minVelocityX, this.maxVelocityX);
-        componentInChildren.velocityY = UnityEngine.Random.Range(this.minVelocityY, this.maxVelocityY);
-        componentInChildren.gravity = 0f;
-        componentInChildren.accelerationY = -60f;
+        FlixelPhysics physics = base.GetComponentInChildren<FlixelPhysics>();
+        physics.angularVelocity = UnityEngine.Random.Range(this.minAngularVelocity, this.maxAngularVelocity);
+        physics.velocityX = UnityEngine.Random.Range(this.minVelocityX, this.maxVelocityX);
+        physics.velocityY = UnityEngine.Random.Range(this.minVelocityY, this.maxVelocityY);
+        physics.gravity = 0f;
+        physics.accelerationY = -60f;
     }
 
     private void Update()
