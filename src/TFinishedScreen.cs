@@ -486,7 +486,7 @@ public class TFinishedScreen : MonoBehaviour {
 		finalScoreSound = PoolManager.Pools["SpawningPool"].Spawn(finalScoreSoundPrefab.transform).audio;
 		// The pooled sounds are parented to this screen at the local origin.
 		finalScoreSound.transform.parent = transform;
-		finalScoreSound.transform.localPosition = new Vector3(0,0,0);		
+		finalScoreSound.transform.localPosition = Vector3.zero;		
 		
 		// comprueba que hay dna para sumar y comience el sonido de conteo de puntuación
 		if(fEnemiesDNA != 0 || fScoreDNA != 0 || fCollectedDNA != 0 || fComboMultiplicatorDNA > 1 || fTotalDNA != 0) {
@@ -497,11 +497,11 @@ public class TFinishedScreen : MonoBehaviour {
 		// asigna sus posiciones
 		crackedCristalSound = PoolManager.Pools["SpawningPool"].Spawn(crackedCristalSoundPrefab.transform).audio;
 		crackedCristalSound.transform.parent = transform;
-		crackedCristalSound.transform.localPosition = new Vector3(0,0,0);
+		crackedCristalSound.transform.localPosition = Vector3.zero;
 		
 		explosionSound = PoolManager.Pools["SpawningPool"].Spawn(explosionSoundPrefab.transform).audio;
 		explosionSound.transform.parent = transform;
-		explosionSound.transform.localPosition = new Vector3(0,0,0);
+		explosionSound.transform.localPosition = Vector3.zero;
 		
 		
 		// Asigna los mensajes de botones
@@ -605,19 +605,19 @@ public class TFinishedScreen : MonoBehaviour {
 	/// stored best below bronze plus a run that reaches silver gives 25 + 50 = 75. A stored best
 	/// already at or above gold gives 0.
 	/// </summary>
-	public int getBonusDNAPerMedal(int score) {
+	public int getBonusDNAPerMedal(int bestScore) {
 		int dna = 0;
 		
-		if(score < data.levelProperties.scoreBronze) {
+		if(bestScore < data.levelProperties.scoreBronze) {
 			if(fScore >= data.levelProperties.scoreBronze) dna += 25;
 			if(fScore >= data.levelProperties.scoreSilver) dna += 50;
 			if(fScore >= data.levelProperties.scoreGold) dna += NUMBER_OF_ENEMIES_FOR_DNA;
 		}
-		else if(score < data.levelProperties.scoreSilver) {
+		else if(bestScore < data.levelProperties.scoreSilver) {
 			if(fScore >= data.levelProperties.scoreSilver) dna += 50;
 			if(fScore >= data.levelProperties.scoreGold) dna += NUMBER_OF_ENEMIES_FOR_DNA;
 		}
-		else if(score < data.levelProperties.scoreGold) {
+		else if(bestScore < data.levelProperties.scoreGold) {
 			if(fScore >= data.levelProperties.scoreGold) dna += NUMBER_OF_ENEMIES_FOR_DNA;
 		}
 		
@@ -654,12 +654,12 @@ public class TFinishedScreen : MonoBehaviour {
 			if(fScore >= data.levelProperties.scoreBronze) data.levelData.completed = true;
 			
 			// registra el evento de fin de fase con los datos de monstruo y puntuación
-			Dictionary<string, string> dic = new Dictionary<string, string>();
+			Dictionary<string, string> eventProperties = new Dictionary<string, string>();
          	// The event name combines the mode and the level name, and the payload holds the
          	// character and the score.
-         	dic.Add("monster", string.Empty + save.currentCharacter);
-         	dic.Add("score", string.Empty + fScore);
-			T6WavesAPIManager.recordEvent("ON_STAGE_END_" + save.currentMode + "_" + data.levelProperties.name, dic);
+         	eventProperties.Add("monster", string.Empty + save.currentCharacter);
+         	eventProperties.Add("score", string.Empty + fScore);
+			T6WavesAPIManager.recordEvent("ON_STAGE_END_" + save.currentMode + "_" + data.levelProperties.name, eventProperties);
 			
 			// suma a lo acumulado el dna logrado y lo almacena
 			save.dna += fTotalDNA;
@@ -1071,9 +1071,9 @@ public class TFinishedScreen : MonoBehaviour {
 	 * */
 	public void completedDestroyedStampHandler() {
 		// sacude la camara con una amplitud vertical
-		CameraManager camera = Camera.mainCamera.GetComponent<CameraManager>();
+		CameraManager cameraManager = Camera.mainCamera.GetComponent<CameraManager>();
 		// The arguments to shakeCamera are passed as they stand. Only the second one is nonzero.
-		camera.shakeCamera(0f, 0.5f, 0f, 0.2f);
+		cameraManager.shakeCamera(0f, 0.5f, 0f, 0.2f);
 		explosionSound.Play();
 		
 		completedChangeDNAScreenHandler();

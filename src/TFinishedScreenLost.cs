@@ -207,7 +207,7 @@ public class TFinishedScreenLost : MonoBehaviour
 		// becomes 3 * 3 * 1 * 0.25 = 2.25, which rounds to 2 when the level multiplier is 1.
 		fScoreDNA = Mathf.RoundToInt (fScoreDNA * DNA_MULTIPLICATOR * dnaMultiplyForLevel * 0.25f);
 
-		fEnemiesDNA = UnityEngine.Mathf.RoundToInt (player.enemyCounter / NUMBER_OF_ENEMIES_FOR_DNA);
+		fEnemiesDNA = Mathf.RoundToInt (player.enemyCounter / NUMBER_OF_ENEMIES_FOR_DNA);
 
 		fEnemiesDNA = Mathf.RoundToInt (fEnemiesDNA * DNA_MULTIPLICATOR * dnaMultiplyForLevel * 0.25f);
 
@@ -216,11 +216,11 @@ public class TFinishedScreenLost : MonoBehaviour
 
 		// The multiplier grows by one for every full 10 seconds of the longest held combo. For
 		// example, 25 seconds gives 1 + 2 = 3. Any time under 10 seconds leaves it at 1.
-		fComboMultiplicatorDNA = 1 + (UnityEngine.Mathf.Floor (player.recordHoldedComboTime / TIME_OF_MAX_COMBO_FOR_DNA));
+		fComboMultiplicatorDNA = 1 + (Mathf.Floor (player.recordHoldedComboTime / TIME_OF_MAX_COMBO_FOR_DNA));
 
 		// The combo multiplier applies to the sum of the three parts. For example, (2 + 1 + 3) * 3
 		// = 18.
-		fTotalDNA = UnityEngine.Mathf.RoundToInt ((fScoreDNA + fEnemiesDNA + fCollectedDNA) * (fComboMultiplicatorDNA));
+		fTotalDNA = Mathf.RoundToInt ((fScoreDNA + fEnemiesDNA + fCollectedDNA) * (fComboMultiplicatorDNA));
 
 		// Without level properties, the goal is set very high, so the damage bar stays almost
 		// empty.
@@ -264,7 +264,7 @@ public class TFinishedScreenLost : MonoBehaviour
 		finalScoreSound = PoolManager.Pools ["SpawningPool"].Spawn (finalScoreSoundPrefab.transform).audio;
 
 		finalScoreSound.transform.parent = this.transform;
-		finalScoreSound.transform.localPosition = new Vector3 (0, 0, 0);
+		finalScoreSound.transform.localPosition = Vector3.zero;
 
 		if (fEnemiesDNA != 0 || fScoreDNA != 0 || fCollectedDNA != 0 || fComboMultiplicatorDNA > 1 || fTotalDNA != 0) {
 			loopScoreAudio = true;
@@ -273,12 +273,12 @@ public class TFinishedScreenLost : MonoBehaviour
 		crackedCristalSound = PoolManager.Pools ["SpawningPool"].Spawn (crackedCristalSoundPrefab.transform).audio;
 
 		crackedCristalSound.transform.parent = this.transform;
-		crackedCristalSound.transform.localPosition = new Vector3 (0, 0, 0);
+		crackedCristalSound.transform.localPosition = Vector3.zero;
 
 		explosionSound = PoolManager.Pools ["SpawningPool"].Spawn (explosionSoundPrefab.transform).audio;
 
 		explosionSound.transform.parent = this.transform;
-		explosionSound.transform.localPosition = new Vector3 (0, 0, 0);
+		explosionSound.transform.localPosition = Vector3.zero;
 
 		//COMMON BUTTONS
 
@@ -631,9 +631,9 @@ public class TFinishedScreenLost : MonoBehaviour
 		                                         "onupdate", "updateScoreTextWithBar",
 		                                         "oncompletetarget", this.gameObject, "oncomplete", "completedScoreToZeroHandler"));
 
-		Vector3 aux = new Vector3 (0.01f, 0.01f, 0);
+		Vector3 shakeVector = new Vector3 (0.01f, 0.01f, 0);
 		
-		iTween.ShakePosition (cityGroup.gameObject, aux, 3.0f);
+		iTween.ShakePosition (cityGroup.gameObject, shakeVector, 3.0f);
 
 	}
 	

@@ -215,42 +215,42 @@ public class TFinishedScreenWin : MonoBehaviour {
 		finalDNABonusFinish = DNAScreen.transform.FindChild("FinalDNABonusFinish");
 		finalDNABonusFinishNumber = DNAScreen.transform.FindChild("FinalDNABonusFinishNumber");
 		//Score props
-		cityImage = ((GameObject)cityGroup.transform.FindChild("CityImage").gameObject).GetComponent<tk2dSprite>();
-		cityBar = ((GameObject)scoreScreen.transform.FindChild("CityBar").gameObject).GetComponent<tk2dSprite>();
-		cityDestroyed = ((GameObject)scoreScreen.transform.FindChild("CityDestroyed").gameObject).GetComponent<tk2dSprite>();
-		cityFrame = ((GameObject)cityGroup.transform.FindChild("CityFrame").gameObject).GetComponent<tk2dAnimatedSprite>();
+		cityImage = cityGroup.transform.FindChild("CityImage").gameObject.GetComponent<tk2dSprite>();
+		cityBar = scoreScreen.transform.FindChild("CityBar").gameObject.GetComponent<tk2dSprite>();
+		cityDestroyed = scoreScreen.transform.FindChild("CityDestroyed").gameObject.GetComponent<tk2dSprite>();
+		cityFrame = cityGroup.transform.FindChild("CityFrame").gameObject.GetComponent<tk2dAnimatedSprite>();
 		
 		//Score Number Scripts
-		finalScoreNumberText = ((GameObject)finalScoreNumber.gameObject).GetComponent<tk2dTextMesh>();
+		finalScoreNumberText = finalScoreNumber.gameObject.GetComponent<tk2dTextMesh>();
 		
 		//INIT BUTTON SCRIPTS AND SPRITES
-		backSpriteScript = ((GameObject)backButton.gameObject).GetComponent<tk2dSprite>();
-		backButtonScript = ((GameObject)backButton.gameObject).GetComponent<tk2dButton>();
+		backSpriteScript = backButton.gameObject.GetComponent<tk2dSprite>();
+		backButtonScript = backButton.gameObject.GetComponent<tk2dButton>();
 		
-		retrySpriteScript = ((GameObject)retryButton.gameObject).GetComponent<tk2dSprite>();
-		retryButtonScript = ((GameObject)retryButton.gameObject).GetComponent<tk2dButton>();
+		retrySpriteScript = retryButton.gameObject.GetComponent<tk2dSprite>();
+		retryButtonScript = retryButton.gameObject.GetComponent<tk2dButton>();
 		
-		scoreScreenSpriteScript = ((GameObject)scoreScreenButton.gameObject).GetComponent<tk2dSprite>();
-		scoreScreenButtonScript = ((GameObject)scoreScreenButton.gameObject).GetComponent<tk2dButton>();
+		scoreScreenSpriteScript = scoreScreenButton.gameObject.GetComponent<tk2dSprite>();
+		scoreScreenButtonScript = scoreScreenButton.gameObject.GetComponent<tk2dButton>();
 		
-		dnaScreenSpriteScript = ((GameObject)dnaScreenButton.gameObject).GetComponent<tk2dSprite>();
-		dnaScreenButtonScript = ((GameObject)dnaScreenButton.gameObject).GetComponent<tk2dButton>();
+		dnaScreenSpriteScript = dnaScreenButton.gameObject.GetComponent<tk2dSprite>();
+		dnaScreenButtonScript = dnaScreenButton.gameObject.GetComponent<tk2dButton>();
 		
 		//INIT TEXT SCRIPTS
-		finalDNACollectedNumberText = ((GameObject)finalDNACollectedNumber.gameObject).GetComponent<tk2dTextMesh>();
-		finalDNAComboMultNumberText = ((GameObject)finalDNAComboMultNumber.gameObject).GetComponent<tk2dTextMesh>();
-		finalDNAEnemyNumberText = ((GameObject)finalDNAEnemyNumber.gameObject).GetComponent<tk2dTextMesh>();
-		finalDNAScoreNumberText = ((GameObject)finalDNAScoreNumber.gameObject).GetComponent<tk2dTextMesh>();
-		finalDNAMedalBonusText = ((GameObject)finalDNAMedalBonusNumber.gameObject).GetComponent<tk2dTextMesh>();
-		finalDNABonusFinishText = ((GameObject)finalDNABonusFinishNumber.gameObject).GetComponent<tk2dTextMesh>();
-		finalDNATotalText = ((GameObject)finalDNATotal.gameObject).GetComponent<tk2dTextMesh>();
+		finalDNACollectedNumberText = finalDNACollectedNumber.gameObject.GetComponent<tk2dTextMesh>();
+		finalDNAComboMultNumberText = finalDNAComboMultNumber.gameObject.GetComponent<tk2dTextMesh>();
+		finalDNAEnemyNumberText = finalDNAEnemyNumber.gameObject.GetComponent<tk2dTextMesh>();
+		finalDNAScoreNumberText = finalDNAScoreNumber.gameObject.GetComponent<tk2dTextMesh>();
+		finalDNAMedalBonusText = finalDNAMedalBonusNumber.gameObject.GetComponent<tk2dTextMesh>();
+		finalDNABonusFinishText = finalDNABonusFinishNumber.gameObject.GetComponent<tk2dTextMesh>();
+		finalDNATotalText = finalDNATotal.gameObject.GetComponent<tk2dTextMesh>();
 		
 		//PLAYER (FOR DATA OF STAGE RECORD)
-		player = (TPlayer)GameObject.Find("Player").GetComponent<TPlayer>();
+		player = GameObject.Find("Player").GetComponent<TPlayer>();
 		
 		
 		//PORTRAIT UPDATE
-		portraitSprite = ((GameObject)portrait.gameObject).GetComponent<tk2dAnimatedSprite>();
+		portraitSprite = portrait.gameObject.GetComponent<tk2dAnimatedSprite>();
 		switch (data.currentCharacter) {
 		case ECharacter.CHARACTER_DINO:
 			if(portraitSprite.anim.GetClipIdByName("dino") != portraitSprite.clipId) {
@@ -430,23 +430,23 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		finalScoreSound = PoolManager.Pools["SpawningPool"].Spawn(finalScoreSoundPrefab.transform).audio;
 		finalScoreSound.transform.parent = transform;
-		finalScoreSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+		finalScoreSound.transform.localPosition = Vector3.zero;
 		
 		crackedCristalSound = PoolManager.Pools["SpawningPool"].Spawn(crackedCristalSoundPrefab.transform).audio;
 		crackedCristalSound.transform.parent = transform;
-		crackedCristalSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+		crackedCristalSound.transform.localPosition = Vector3.zero;
 		
 		explosionSound = PoolManager.Pools["SpawningPool"].Spawn(explosionSoundPrefab.transform).audio;
 		explosionSound.transform.parent = transform;
-		explosionSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+		explosionSound.transform.localPosition = Vector3.zero;
 	
 		fanfareSound = PoolManager.Pools["SpawningPool"].Spawn(fanfareSoundPrefab.transform).audio;
 		fanfareSound.transform.parent = transform;
-		fanfareSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+		fanfareSound.transform.localPosition = Vector3.zero;
 		
 		fanfareEndSound = PoolManager.Pools["SpawningPool"].Spawn(fanfareEndSoundPrefab.transform).audio;
 		fanfareEndSound.transform.parent = transform;
-		fanfareEndSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+		fanfareEndSound.transform.localPosition = Vector3.zero;
 
 		//register button events
 		backButtonScript.targetObject = this.gameObject;
@@ -533,11 +533,11 @@ public class TFinishedScreenWin : MonoBehaviour {
 	}
 	
 	//bonus medal dna is only applied the first medal. for example previous best score bronze now silver, bonus applied is only from bronze to silver
-	public int getBonusDNAPerMedal(int score){
+	public int getBonusDNAPerMedal(int bestScore){
 			int bonus = 0;
 	
 			// b s g      b s g	
-			if(score < data.levelProperties.scoreBronze){
+			if(bestScore < data.levelProperties.scoreBronze){
 				if(fScore >= data.levelProperties.scoreBronze){
 					bonus += 25;
 				}
@@ -548,7 +548,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 					bonus += 100;
 				}
 				//case the medal desn't change
-			}else if(score < data.levelProperties.scoreSilver){
+			}else if(bestScore < data.levelProperties.scoreSilver){
 				if(fScore >= data.levelProperties.scoreSilver){
 					bonus += 50;
 				}
@@ -556,7 +556,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 					bonus += 100;
 				}
 				//case the medal desn't change
-			}else if(score < data.levelProperties.scoreGold){
+			}else if(bestScore < data.levelProperties.scoreGold){
 				if(fScore >= data.levelProperties.scoreGold){
 					bonus += 100;
 				}
@@ -597,33 +597,33 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		//ENEMY BONUS
 		
-		iTween.MoveFrom(finalDNAEnemy.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.15f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNAEnemy.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.15f,"islocal",true,"easetype",easeOut));
 		
-		iTween.MoveFrom(finalDNAEnemyNumber.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.15f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNAEnemyNumber.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.15f,"islocal",true,"easetype",easeOut));
 		
 		//SCORE TO DNA BONUS
 		
-		iTween.MoveFrom(finalDNAScore.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.3f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNAScore.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.3f,"islocal",true,"easetype",easeOut));
 		
-		iTween.MoveFrom(finalDNAScoreNumber.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.3f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNAScoreNumber.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.3f,"islocal",true,"easetype",easeOut));
 		
 		//EATED DNA BONUS
 		
-		iTween.MoveFrom(finalDNACollectedNumber.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.45f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNACollectedNumber.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.45f,"islocal",true,"easetype",easeOut));
 		
-		iTween.MoveFrom(finalDNANumber.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.45f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNANumber.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.45f,"islocal",true,"easetype",easeOut));
 		
 		//COMBO BONUS
 		
-		iTween.MoveFrom(finalDNAComboMult.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.6f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNAComboMult.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.6f,"islocal",true,"easetype",easeOut));
 		
-		iTween.MoveFrom(finalDNAComboMultNumber.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.6f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNAComboMultNumber.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.6f,"islocal",true,"easetype",easeOut));
 		
 		//STAGE END BONUS
 		
-		iTween.MoveFrom(finalDNABonusFinish.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.75f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNABonusFinish.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.75f,"islocal",true,"easetype",easeOut));
 		
-		iTween.MoveFrom(finalDNABonusFinishNumber.gameObject,iTween.Hash("x",2.0f,"time",1.5f+0.75f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNABonusFinishNumber.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+0.75f,"islocal",true,"easetype",easeOut));
 		
 		//BONUS MEDAL
 		float lastDelay;
@@ -635,17 +635,17 @@ public class TFinishedScreenWin : MonoBehaviour {
 			
 			lastDelay = 0.90f;
 			
-			iTween.MoveFrom(finalDNAMedalBonus.gameObject,iTween.Hash("x",2.0f,"time",1.5f+lastDelay,"islocal",true,"easetype",easeOut));
+			iTween.MoveFrom(finalDNAMedalBonus.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+lastDelay,"islocal",true,"easetype",easeOut));
 		
-			iTween.MoveFrom(finalDNAMedalBonusNumber.gameObject,iTween.Hash("x",2.0f,"time",1.5f+lastDelay,"islocal",true,"easetype",easeOut));
+			iTween.MoveFrom(finalDNAMedalBonusNumber.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+lastDelay,"islocal",true,"easetype",easeOut));
 		
 		}
 		
 		//TOTAL BONUS
 		
-		iTween.MoveFrom(finalDNA.gameObject,iTween.Hash("x",2.0f,"time",1.5f+lastDelay+0.15f,"islocal",true,"easetype",easeOut));
+		iTween.MoveFrom(finalDNA.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+lastDelay+0.15f,"islocal",true,"easetype",easeOut));
 		
-		iTween.MoveFrom(finalDNATotal.gameObject,iTween.Hash("x",2.0f,"time",1.5f+lastDelay+0.15f,"islocal",true,"easetype",easeOut,"oncompletetarget",this.gameObject,"oncomplete","completedIntroAnimation"));
+		iTween.MoveFrom(finalDNATotal.gameObject,iTween.Hash("x",2.0f,"time",INTRO_ANIMATION_DURATION+lastDelay+0.15f,"islocal",true,"easetype",easeOut,"oncompletetarget",this.gameObject,"oncomplete","completedIntroAnimation"));
 			
 
 	}
@@ -656,7 +656,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		// A zero duration is used so empty values skip straight on to the next handler in the
 		// chain.
-		if(fScore == 0.0f){
+		if(fScore == 0){
 			scoreAnimationTime = 0.0f;
 		}else{
 			scoreAnimationTime = 1.0f;
@@ -820,7 +820,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		float enemiesAnimationTime;
 		
-		if(fEnemiesDNA == 0.0f){
+		if(fEnemiesDNA == 0){
 			enemiesAnimationTime = 0.0f;
 		}else{
 			enemiesAnimationTime = 0.25f;
@@ -842,7 +842,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		float scoreAnimationTime;
 		
-		if(fScoreDNA == 0.0f){
+		if(fScoreDNA == 0){
 			scoreAnimationTime = 0.0f;
 		}else{
 			scoreAnimationTime = 0.25f;
@@ -862,7 +862,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 	{
 		float collectedDNAAnimationTime;
 		
-		if(fCollectedDNA == 0.0f){
+		if(fCollectedDNA == 0){
 			collectedDNAAnimationTime = 0.0f;
 		}else{
 			collectedDNAAnimationTime = 0.25f;
@@ -910,7 +910,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		float finishAnimationTime;
 		
-		if(fFinishStageDNA == 0.0f){
+		if(fFinishStageDNA == 0){
 			
 			finishAnimationTime = 0.0f;
 		}else{
@@ -929,7 +929,7 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		float medalAnimationTime;
 		
-		if(fMedalDNA == 0.0f){
+		if(fMedalDNA == 0){
 			
 			medalAnimationTime = 0.0f;
 		}else{
@@ -1084,30 +1084,30 @@ public class TFinishedScreenWin : MonoBehaviour {
 		
 		updateScoreText(score);
 		
-		Vector3 localScaleTmp = cityBar.transform.localScale;
+		Vector3 barScale = cityBar.transform.localScale;
 		
 		// The bar width is the portion of the score drained so far, taken as a fraction of the
 		// gold target and capped at 1. With a gold target of 200000 and 100000 drained, the width
 		// is 0.5, which plays frame3.
 		score = fScore-score;
 		
-		localScaleTmp.x = (score*1.0f) / objetiveScoreGold;
+		barScale.x = (score*1.0f) / objetiveScoreGold;
 		
-		if(localScaleTmp.x >= 1.0f){
-			localScaleTmp.x = 1.0f;
+		if(barScale.x >= 1.0f){
+			barScale.x = 1.0f;
 		}
 		
-		cityBar.transform.localScale = localScaleTmp;
+		cityBar.transform.localScale = barScale;
 		
 		// The crack frames switch at 25% and 50%, and each plays its sound only once because the
 		// current clip is checked first.
-		if(localScaleTmp.x >= 0.25f && localScaleTmp.x < 0.50f){
+		if(barScale.x >= 0.25f && barScale.x < 0.50f){
 			if(cityFrame.anim.GetClipIdByName("frame2") != cityFrame.clipId){
 				cityFrame.Play("frame2");
 				crackedCristalSound.Play();
 				
 			}
-		}else if(localScaleTmp.x >= 0.50f && localScaleTmp.x < 0.75f){
+		}else if(barScale.x >= 0.50f && barScale.x < 0.75f){
 			if(cityFrame.anim.GetClipIdByName("frame3") != cityFrame.clipId){
 				cityFrame.Play("frame3");
 				crackedCristalSound.Play();

@@ -8,8 +8,8 @@ public class TSuperMetter : TComboMetter
 {
 	public bool superMode;
 	
-	public void enableBar (bool enabled)
+	public void enableBar (bool visible)
 	{
-		renderer.enabled = enabled;
+		renderer.enabled = visible;
 	}
 }
