@@ -160,8 +160,8 @@ public class TMenuBuyMonster : MonoBehaviour {
 	public void createShopScreen(){
 		// The shop is created once and reused; later calls only focus it.
 		if (shopScreenScript == null) {
-			GameObject o = (GameObject) Instantiate (shopScreenPrefab);
-			shopScreenScript = o.GetComponent<TShopScreen> ();
+			GameObject shopScreen = (GameObject) Instantiate (shopScreenPrefab);
+			shopScreenScript = shopScreen.GetComponent<TShopScreen> ();
 			shopScreenScript.setCameraPositionOnBack (positionCameraUpgradeScreen.x, positionCameraUpgradeScreen.y, positionCameraUpgradeScreen.z);
 			shopScreenScript.initPayment ();
 		}
@@ -209,8 +209,8 @@ public class TMenuBuyMonster : MonoBehaviour {
 		// Made once; its back button calls backNeedMoreDNA and its shop button createShopScreen on
 		// this object.
 		if (needMoreDNAScreenScript == null) {
-			GameObject o = (GameObject) Instantiate (needMoreDNAScreenPrefab);
-			needMoreDNAScreenScript = o.GetComponent<TNeedMoreDNAScreen>();
+			GameObject needMoreDNAScreen = (GameObject) Instantiate (needMoreDNAScreenPrefab);
+			needMoreDNAScreenScript = needMoreDNAScreen.GetComponent<TNeedMoreDNAScreen>();
 			needMoreDNAScreenScript.setCameraPositionOnBack (positionCameraUpgradeScreen.x, positionCameraUpgradeScreen.y, positionCameraUpgradeScreen.z);			
 			needMoreDNAScreenScript.setCallBack (this.gameObject, "backNeedMoreDNA");
 			needMoreDNAScreenScript.setShopCallBack (this.gameObject, "createShopScreen");

@@ -494,20 +494,20 @@ public class TMenuSelectLevel : MonoBehaviour {
 	}
 
 	//enable avaiable requirements to unlock this level
-	private void requirementsGUI(bool enabled){
-		medalRequirementSprite.renderer.enabled = enabled;
-		medalRequirementText.renderer.enabled = enabled;
-		medalRequiredInfo.renderer.enabled = enabled;
-		unlockButton.renderer.enabled = enabled;
-		unlockButton.enabled = enabled;
+	private void requirementsGUI(bool show){
+		medalRequirementSprite.renderer.enabled = show;
+		medalRequirementText.renderer.enabled = show;
+		medalRequiredInfo.renderer.enabled = show;
+		unlockButton.renderer.enabled = show;
+		unlockButton.enabled = show;
 	}
 
 	//enable all GUI related to the status of the level
-	private void stageStatusGUI(bool enabled){
-		stageProgressInfoText.renderer.enabled = enabled;
-		stageProgressPercentText.renderer.enabled = enabled;
-		medalsCollectedText.renderer.enabled = enabled;
-		medalsCollectedSprite.renderer.enabled = enabled;
+	private void stageStatusGUI(bool show){
+		stageProgressInfoText.renderer.enabled = show;
+		stageProgressPercentText.renderer.enabled = show;
+		medalsCollectedText.renderer.enabled = show;
+		medalsCollectedSprite.renderer.enabled = show;
 	}
 	//updates the GUI
 	private void updateStatusGUI(){
@@ -777,17 +777,17 @@ public class TMenuSelectLevel : MonoBehaviour {
 	/// A requirement of zero leaves the label at "x0" and leaves the sprite's clip unchanged.
 	/// </summary>
 	protected void updateMedalRequirementText(){
-		string text = "0";
+		string medalsRequired = "0";
 		if(dataProperties[count].getMedalRequirementAsOne() != 0){
-			text = ""+dataProperties[count].getMedalRequirementAsOne();
+			medalsRequired = ""+dataProperties[count].getMedalRequirementAsOne();
 			// The clip is restarted only when a different one is playing, so the current animation
 			// is not reset.
 			if(medalRequirementSprite.anim.GetClipIdByName("gold") != medalRequirementSprite.clipId){
 				medalRequirementSprite.Play("gold");
 			}
 		}
-		if(medalRequirementText.text != ("x"+text)){
-			medalRequirementText.text = "x"+text;
+		if(medalRequirementText.text != ("x"+medalsRequired)){
+			medalRequirementText.text = "x"+medalsRequired;
 			medalRequirementText.Commit();
 		}
 	}
@@ -799,8 +799,8 @@ public class TMenuSelectLevel : MonoBehaviour {
 	public void createNeedMoreDNAScreen(string text=null){
 		// A null text keeps whatever message the screen already shows.
 		if(needMoreDNAScreenScript == null){
-			GameObject tempObject = Instantiate(needMoreDNAScreenPrefab) as GameObject;
-			needMoreDNAScreenScript = tempObject.GetComponent<TNeedMoreDNAScreen>();
+			GameObject needMoreDNAScreen = Instantiate(needMoreDNAScreenPrefab) as GameObject;
+			needMoreDNAScreenScript = needMoreDNAScreen.GetComponent<TNeedMoreDNAScreen>();
 			needMoreDNAScreenScript.setCameraPositionOnBack(positionCameraSelectScreen.x,positionCameraSelectScreen.y,positionCameraSelectScreen.z);
 			needMoreDNAScreenScript.setCallBack(gameObject,"enableStageButton");
 			needMoreDNAScreenScript.setRequestUpdateCallBack(gameObject,"needMoreDNATextUpdate");
@@ -814,8 +814,8 @@ public class TMenuSelectLevel : MonoBehaviour {
 	}
 	public void createMessageScreen(string text){
 		if(messageScreenScript == null){
-			GameObject tempObject = Instantiate(messageScreenPrefab) as GameObject;
-			messageScreenScript = tempObject.GetComponent<TMessageScreen>();
+			GameObject messageScreen = Instantiate(messageScreenPrefab) as GameObject;
+			messageScreenScript = messageScreen.GetComponent<TMessageScreen>();
 			messageScreenScript.setCameraPositionOnBack(positionCameraSelectScreen.x,positionCameraSelectScreen.y,positionCameraSelectScreen.z);
 			messageScreenScript.setCallBack(gameObject,"enableStageButton");
 		}
@@ -830,8 +830,8 @@ public class TMenuSelectLevel : MonoBehaviour {
 	/// </summary>
 	public void createMessageCancelOKScreen(string text){
 		if(needMoreDNAScreenCancelOkScript == null){
-			GameObject tempObject = Instantiate(NeedMoreDNACancelOkScreenPrefab) as GameObject;
-			needMoreDNAScreenCancelOkScript = tempObject.GetComponent<TNeedMoreDNAScreen>();
+			GameObject needMoreDNACancelOkScreen = Instantiate(NeedMoreDNACancelOkScreenPrefab) as GameObject;
+			needMoreDNAScreenCancelOkScript = needMoreDNACancelOkScreen.GetComponent<TNeedMoreDNAScreen>();
 			needMoreDNAScreenCancelOkScript.setCameraPositionOnBack(positionCameraSelectScreen.x,positionCameraSelectScreen.y,positionCameraSelectScreen.z);
 			needMoreDNAScreenCancelOkScript.setCallBack(gameObject,"enableStageButton");
 			needMoreDNAScreenCancelOkScript.setRequestUpdateCallBack(gameObject,"needMoreDNATextUpdate");
@@ -847,8 +847,8 @@ public class TMenuSelectLevel : MonoBehaviour {
 	//create shopscreen
 	public void createShopScreen(){
 		if(shopScreenScript == null){
-			GameObject tempObject = Instantiate(shopScreenPrefab) as GameObject;
-			shopScreenScript = tempObject.GetComponent<TShopScreen>();
+			GameObject shopScreen = Instantiate(shopScreenPrefab) as GameObject;
+			shopScreenScript = shopScreen.GetComponent<TShopScreen>();
 			shopScreenScript.setCameraPositionOnBack(positionCameraSelectScreen.x,positionCameraSelectScreen.y,positionCameraSelectScreen.z);
 			shopScreenScript.setCallBack(gameObject,"enableStageButton");
 			shopScreenScript.initPayment();

@@ -118,9 +118,9 @@ public class TNeedMoreDNAScreen : MonoBehaviour
 	/// Enabled buttons grow to 1.1 on press; disabled ones stay at 1.0. The cross-sell button is
 	/// shown or hidden along with them.
 	/// </summary>
-	protected void enableHud(bool enabled) {
+	protected void enableHud(bool enable) {
 		
-		if (enabled) {
+		if (enable) {
 			BuyButtonScript.targetScale = 1.1f;
 			BackButtonBuyScreenScript.targetScale = 1.1f;
 			TapjoyButtonScript.targetScale = 1.1f;
@@ -140,7 +140,7 @@ public class TNeedMoreDNAScreen : MonoBehaviour
 			BackButtonBuyScreenScript.targetScale = 1.0f;
 			TapjoyButtonScript.targetScale = 1.0f;
 		}
-		hudEnabled = enabled;
+		hudEnabled = enable;
 	}
 	
 	

@@ -45,8 +45,8 @@ public class UpgradeBarScript : MonoBehaviour {
 		yellowBar = TUtils.findChild(gameObject, "Yellow");
 		upgradeRequirement = TUtils.findChild(gameObject, "upgradeRequirement").GetComponent<tk2dTextMesh>();
 		
-		yellowScale = new Vector3(1, 1, 1);
-		redScale = new Vector3(1, 1, 1);
+		yellowScale = Vector3.one;
+		redScale = Vector3.one;
 		
 		// Any other character leaves upgrade and monsterSaveData null, and later calls would then
 		// fail.
