@@ -161,7 +161,7 @@ public class CharacterDinolol : TCharacter {
 	}
 	
 	public void createCageEffect() {
-		Transform cageEffectTransform = (Transform)PoolManager.Pools["SpawningPool"].Spawn(cageEffectPrefab.transform);
+		Transform cageEffectTransform = PoolManager.Pools["SpawningPool"].Spawn(cageEffectPrefab.transform);
 		// The small z offset places the effect slightly behind the character sprite.
 		cageEffectTransform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + 0.09f);
 		TCageEffect cageEffect = cageEffectTransform.GetComponent<TCageEffect>();
@@ -193,7 +193,7 @@ public class CharacterDinolol : TCharacter {
 			PoolManager.Pools["SpawningPool"].Despawn(fireball.transform);
 		}
 		
-		fireball = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(fireballPrefab.transform)).GetComponent<TSuperFireball>();
+		fireball = PoolManager.Pools["SpawningPool"].Spawn(fireballPrefab.transform).GetComponent<TSuperFireball>();
 		fireball.transform.position = new Vector3(transform.position.x + 3, transform.position.y, transform.position.z);
 		// The fireball moves 20% faster than the character, so it stays ahead.
 		fireball.GetComponent<FlixelPhysics>().velocityX = flixelPhysics.velocityX * 1.2f;

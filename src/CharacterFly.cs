@@ -158,7 +158,7 @@ public class CharacterFly : TCharacter {
 	}
 	
 	public void createCageEffect() {
-		Transform cageEffectTransform = (Transform)PoolManager.Pools["SpawningPool"].Spawn(cageEffectPrefab.transform);
+		Transform cageEffectTransform = PoolManager.Pools["SpawningPool"].Spawn(cageEffectPrefab.transform);
 		cageEffectTransform.position = new Vector3(transform.position.x, transform.position.y,transform.position.z + 0.09f);
 		TCageEffect cageEffect = cageEffectTransform.GetComponent<TCageEffect>();
 		cageEffect.setFrame(sprite.collection, sprite.spriteId);
@@ -196,17 +196,17 @@ public class CharacterFly : TCharacter {
 		superSpitSound.audio.Play();
 	}
 	
-	public void createSuperSpit(float degress, float speed) {
-		TSuperSpit superSpit = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(superSpitPrefab.transform)).GetComponent<TSuperSpit>();
+	public void createSuperSpit(float degrees, float speed) {
+		TSuperSpit superSpit = PoolManager.Pools["SpawningPool"].Spawn(superSpitPrefab.transform).GetComponent<TSuperSpit>();
 		superSpit.transform.position = new Vector3(transform.position.x + 1.5f, transform.position.y + 0.24f, transform.position.z);
 		TSuperSpit mySuperSpit = superSpit.GetComponent<TSuperSpit>();
 		// Rotation is about the z axis, turning the spit within the 2D plane.
-		mySuperSpit.transform.RotateAround (Vector3.forward, degress * Mathf.Deg2Rad);
+		mySuperSpit.transform.RotateAround (Vector3.forward, degrees * Mathf.Deg2Rad);
 		mySuperSpit.setSpeed (speed);
 	}
 	
 	public void createSpit() {
-		TSpit spit = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(spitPrefab.transform)).GetComponent<TSpit>();
+		TSpit spit = PoolManager.Pools["SpawningPool"].Spawn(spitPrefab.transform).GetComponent<TSpit>();
 		spit.transform.position = new Vector3(transform.position.x + 1.5f, transform.position.y + 0.24f, transform.position.z);
 		spit.GetComponent<FlixelPhysics>().velocityX = flixelPhysics.velocityX * 2f;
 	}

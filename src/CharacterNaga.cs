@@ -109,23 +109,23 @@ public class CharacterNaga : TCharacter {
 			
 			// overdrive speed upgrade
 			float tempUpgradeValue = BASE_REQUIRED_MANA + UPGRADEABLE_REQUIRED_MANA * 
-				(int)save.naga.overdriveSpeedLevel / 
-				(int)upgradeManager.naga.overdriveSpeedRequirement.Length; 
+				save.naga.overdriveSpeedLevel / 
+				upgradeManager.naga.overdriveSpeedRequirement.Length; 
 			
 			requiredMana = tempUpgradeValue;
 			
 			// overdrive duration upgrade
 			tempUpgradeValue = BASE_SUPER_DURATION + UPGRADEABLE_SUPER_DURATION * 
-							(int)save.naga.overdriveDurationLevel / 
-							(int)upgradeManager.naga.overdriveDurationRequirement.Length; 
+							save.naga.overdriveDurationLevel / 
+							upgradeManager.naga.overdriveDurationRequirement.Length; 
 			
 			_superDuration = tempUpgradeValue;
 			
 			// life upgrade
 			int tempLifeUpgradeValue = Mathf.RoundToInt(
 				(BASE_MAX_LIVES + UPGRADEABLE_MAX_LIVES * 
-				(int)save.naga.lifeLevel / 
-				(int)upgradeManager.naga.lifeRequirement.Length)); 
+				save.naga.lifeLevel / 
+				upgradeManager.naga.lifeRequirement.Length)); 
 			
 			maxLives = tempLifeUpgradeValue;
 			
@@ -187,13 +187,13 @@ public class CharacterNaga : TCharacter {
 		superHitGroundSound =
 			PoolManager.Pools ["SpawningPool"].Spawn (superHitGroundSoundPrefab.transform).audio;
 		superHitGroundSound.transform.parent = transform;
-        superHitGroundSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+        superHitGroundSound.transform.localPosition = Vector3.zero;
 		
 		
 		superJetSound =
 			PoolManager.Pools ["SpawningPool"].Spawn (superJetSoundSoundPrefab.transform).audio;
 		superJetSound.transform.parent = transform;
-        superJetSound.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+        superJetSound.transform.localPosition = Vector3.zero;
 		
 		// The jet sound plays only during super; a pooled source may come back playing, so it is
 		// stopped here.
@@ -206,7 +206,7 @@ public class CharacterNaga : TCharacter {
 		
 		TCageEffect effect;
 		
-		Vector3 tempOffset = new Vector3(0.0f,0.0f,0.0f);
+		Vector3 tempOffset = Vector3.zero;
 		
 		for (int i=0; i<numberOfShadows; i++){
 			effect = PoolManager.Pools["SpawningPool"].Spawn(shadowEffectPrefab.transform).GetComponent<TCageEffect>();

@@ -208,21 +208,21 @@ public class TCharacter : TObject
 
         // Death and countdown sounds are pooled once and parented to the hero so they play at its
         // position.
-        deathSound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(deathSoundPrefab.transform)).audio;
+        deathSound = PoolManager.Pools["SpawningPool"].Spawn(deathSoundPrefab.transform).audio;
         deathSound.transform.parent = this.transform;
-        deathSound.transform.localPosition = new Vector3(0f, 0f, 0f);
+        deathSound.transform.localPosition = Vector3.zero;
 
-        deathHoleSound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(deathHoleSoundPrefab.transform)).audio;
+        deathHoleSound = PoolManager.Pools["SpawningPool"].Spawn(deathHoleSoundPrefab.transform).audio;
         deathHoleSound.transform.parent = this.transform;
-        deathHoleSound.transform.localPosition = new Vector3(0f, 0f, 0f);
+        deathHoleSound.transform.localPosition = Vector3.zero;
 
-        count1Sound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(count1SoundPrefab.transform)).audio;
+        count1Sound = PoolManager.Pools["SpawningPool"].Spawn(count1SoundPrefab.transform).audio;
         count1Sound.transform.parent = this.transform;
-        count1Sound.transform.localPosition = new Vector3(0f, 0f, 0f);
+        count1Sound.transform.localPosition = Vector3.zero;
 
-        startSound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(startSoundPrefab.transform)).audio;
+        startSound = PoolManager.Pools["SpawningPool"].Spawn(startSoundPrefab.transform).audio;
         startSound.transform.parent = this.transform;
-        startSound.transform.localPosition = new Vector3(0f, 0f, 0f);
+        startSound.transform.localPosition = Vector3.zero;
 
         normalCameraPosition = cameraScript.transform.localPosition;
         normalCameraOffsetPosition = cameraScript.offset;
@@ -771,13 +771,13 @@ public class TCharacter : TObject
             return;
         }
 
-        GameObject superParticle = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(SpecialEffectPrefab.transform)).gameObject;
+        GameObject superParticle = PoolManager.Pools["SpawningPool"].Spawn(SpecialEffectPrefab.transform).gameObject;
         superParticle.transform.parent = this.transform;
         superParticle.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 
-        castSuperSound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(castSuperSoundPrefab.transform)).audio;
+        castSuperSound = PoolManager.Pools["SpawningPool"].Spawn(castSuperSoundPrefab.transform).audio;
         castSuperSound.transform.parent = this.transform;
-        castSuperSound.transform.localPosition = new Vector3(0f, 0f, 0f);
+        castSuperSound.transform.localPosition = Vector3.zero;
 
         manaBarScript.superMode = true;
 
@@ -793,7 +793,7 @@ public class TCharacter : TObject
 
     public void instantiateStarParticle()
     {
-        GameObject starParticle = ((Transform) PoolManager.Pools["SpawningPool"].Spawn(DeathHoleParticlePrefab.transform)).gameObject;
+        GameObject starParticle = PoolManager.Pools["SpawningPool"].Spawn(DeathHoleParticlePrefab.transform).gameObject;
         starParticle.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
     }
 
@@ -897,9 +897,7 @@ public class TCharacter : TObject
     
     public bool jumpDown()
     {
-        bool result = Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown (KeyCode.C) || Input.GetKeyDown (KeyCode.W) || jumpButton.justDown;
-        
-        return result;
+        return Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown (KeyCode.C) || Input.GetKeyDown (KeyCode.W) || jumpButton.justDown;
     }
 
     public bool jumpUp()
@@ -1002,7 +1000,7 @@ public class TCharacter : TObject
 
                     // Each time the meter fills, another pooled ready sound is spawned and played;
                     // it is not parented or despawned here.
-                    superReadySound = ((Transform)PoolManager.Pools["SpawningPool"].Spawn(superReadySoundPrefab.transform)).audio;
+                    superReadySound = PoolManager.Pools["SpawningPool"].Spawn(superReadySoundPrefab.transform).audio;
                     superReadySound.Play();
                 }
             }

@@ -63,21 +63,21 @@ public class TCharacterStats : MonoBehaviour
 	/// </summary>
 	protected void setCharacterState(ECharacter character)
 	{
-		MonsterSaveData save2;
+		MonsterSaveData monsterSave;
 		switch(character)
         {
-			case ECharacter.CHARACTER_DINO: save2 = save.dino; break;
-			case ECharacter.CHARACTER_NAGA: save2 = save.naga; break;
-			case ECharacter.CHARACTER_FLY: save2 = save.fly; break;
+			case ECharacter.CHARACTER_DINO: monsterSave = save.dino; break;
+			case ECharacter.CHARACTER_NAGA: monsterSave = save.naga; break;
+			case ECharacter.CHARACTER_FLY: monsterSave = save.fly; break;
 			default:
 				print("Error: Character not found");
-				save2 = null;
+				monsterSave = null;
 			break;
 		}
 		
-		if(save2 != null)
+		if(monsterSave != null)
 		{
-			if(save2.unlocked)
+			if(monsterSave.unlocked)
 			{
 				changeSpriteColor(icon, Color.white);
 			}

@@ -336,7 +336,7 @@ public class TPlayer : MonoBehaviour {
 	/// Hits gather in currentComboCount until they reach 2 to the power of the current tier; then
 	/// the combo goes up and the count resets.
 	/// </summary>
-	public void addCombo(int combo)
+	public void addCombo(int comboIncrement)
 	{	
 		if(!comboBarScript.renderer.enabled)
 		{
@@ -346,38 +346,38 @@ public class TPlayer : MonoBehaviour {
 		}
 		
 		// With a divisor of 10, combo 25 is tier 2 and needs 4 hits to go up.
-		int curI = Mathf.RoundToInt(_combo/comboTierDivisor);
-		int nextTierRequirement = Mathf.RoundToInt(Mathf.Pow(2,curI));
-		currentComboCount += combo;	
+		int currentTier = Mathf.RoundToInt(_combo/comboTierDivisor);
+		int nextTierRequirement = Mathf.RoundToInt(Mathf.Pow(2,currentTier));
+		currentComboCount += comboIncrement;	
 		
 		if(currentComboCount >= nextTierRequirement)
 		{		
 			if(_combo < comboLimit)
 			{
-				int curI2 = curI*comboTierDivisor;
+				int tierStartCombo = currentTier*comboTierDivisor;
 				// A tier banner and sound play only when the combo is exactly on a tier boundary
 				// before it is increased.
-				if(_combo == curI2)
+				if(_combo == tierStartCombo)
 				{
-					if(curI2 == 1*comboTierDivisor)
+					if(tierStartCombo == 1*comboTierDivisor)
 					{
 						spawnComboText(comboAwesomePrefab);
 						
 						combo1SoundPrefab.Play();
 					}
-					else if(curI2 == 2*comboTierDivisor)
+					else if(tierStartCombo == 2*comboTierDivisor)
 					{
 						spawnComboText(comboMonsterPrefab);
 						
 						combo2SoundPrefab.Play();
 					}
-					else if(curI2 == 3*comboTierDivisor)
+					else if(tierStartCombo == 3*comboTierDivisor)
 					{
 						spawnComboText(comboInsanePrefab);
 
 						combo3SoundPrefab.Play();
 					}
-					else if(curI2 == 4*comboTierDivisor)
+					else if(tierStartCombo == 4*comboTierDivisor)
 					{
 						spawnComboText(comboUnstoppablePrefab);
 
@@ -385,7 +385,7 @@ public class TPlayer : MonoBehaviour {
 					}
 				}
 				
-				_combo += combo;
+				_combo += comboIncrement;
 				comboText.text = "" + _combo;
 				comboText.Commit();
 				comboTextScale.x = comboMaxScale;
@@ -419,11 +419,11 @@ public class TPlayer : MonoBehaviour {
 	
 	protected void spawnComboText(GameObject comboTextPrefab)
 	{
-		Transform text;
-		text = PoolManager.Pools["SpawningPool"].Spawn(comboTextPrefab.transform);
-		text.parent = HUD.transform;
-		text.localPosition = comboTextPrefab.transform.localPosition;	
-		text.GetComponent<TComboText>().init();
+		Transform comboTextTransform;
+		comboTextTransform = PoolManager.Pools["SpawningPool"].Spawn(comboTextPrefab.transform);
+		comboTextTransform.parent = HUD.transform;
+		comboTextTransform.localPosition = comboTextPrefab.transform.localPosition;	
+		comboTextTransform.GetComponent<TComboText>().init();
 	}
 	
 	public void addMana(float mana)
