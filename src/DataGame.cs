@@ -20,12 +20,12 @@ public class DataGame : MonoBehaviour {
 
     protected static bool[] createCorruptArray()
     {
-        bool[] a = new bool[fileList.Length];
-        for (int i = 0; i < a.Length; ++i)
+        bool[] corrupt = new bool[fileList.Length];
+        for (int i = 0; i < corrupt.Length; ++i)
         {
-            a[i] = false;
+            corrupt[i] = false;
         }
-        return a;
+        return corrupt;
     }
 
     /// <summary>
@@ -45,9 +45,7 @@ public class DataGame : MonoBehaviour {
     }
     public static string getDirectoryPath()
     {
-        string directoryPath = string.Empty;
-		directoryPath = Application.persistentDataPath + "/Data/";
-        return directoryPath;
+        return Application.persistentDataPath + "/Data/";
     }
 
     /// <summary>
@@ -326,8 +324,8 @@ public class DataGame : MonoBehaviour {
             // The version is stored as the enum's name via ToString, so Enum.Parse reads it back
             // by name. Renaming an EVersion member makes older files throw here. Versions not
             // listed in the switch fall through and load as they are.
-            SaveDataManager.EVersion v = (SaveDataManager.EVersion)(int)System.Enum.Parse(typeof(SaveDataManager.EVersion), version.InnerXml);
-            switch (v) {
+            SaveDataManager.EVersion savedVersion = (SaveDataManager.EVersion)System.Enum.Parse(typeof(SaveDataManager.EVersion), version.InnerXml);
+            switch (savedVersion) {
                 case SaveDataManager.EVersion.VERSION_ALMOST_RELEASE:
                     break;
                 // This older version also resets manager data before the fields below are read, so
@@ -353,7 +351,7 @@ public class DataGame : MonoBehaviour {
 
 
         sm.dna = int.Parse(general.Item(0).Attributes.GetNamedItem("dna").InnerXml);
-        sm.currentCharacter = (ECharacter)(int)System.Enum.Parse(typeof(ECharacter), general.Item(0).Attributes.GetNamedItem("currentCharacter").InnerXml);
+        sm.currentCharacter = (ECharacter)System.Enum.Parse(typeof(ECharacter), general.Item(0).Attributes.GetNamedItem("currentCharacter").InnerXml);
 
         // timeForBanner, firstTimeBanner and introViewed are optional so files written before they
         // existed still load. All other general attributes are required, and a missing one throws.
@@ -377,7 +375,7 @@ public class DataGame : MonoBehaviour {
         {
             sm.firstTimeBanner = true;
         }
-        sm.currentMode = (SaveDataManager.ECurrentMode)(int)System.Enum.Parse(typeof(SaveDataManager.ECurrentMode), general.Item(0).Attributes.GetNamedItem("currentMode").InnerXml);
+        sm.currentMode = (SaveDataManager.ECurrentMode)System.Enum.Parse(typeof(SaveDataManager.ECurrentMode), general.Item(0).Attributes.GetNamedItem("currentMode").InnerXml);
         sm.currentLevelNormal = int.Parse(general.Item(0).Attributes.GetNamedItem("currentLevelNormal").InnerXml);
         sm.currentLevelSurvival = int.Parse(general.Item(0).Attributes.GetNamedItem("currentLevelSurvival").InnerXml);
         sm.currentWorldChallenge = int.Parse(general.Item(0).Attributes.GetNamedItem("currentWorldChallenge").InnerXml);
@@ -472,7 +470,7 @@ public class DataGame : MonoBehaviour {
                 lsd.locked = bool.Parse(level.Attributes.GetNamedItem("locked").InnerXml);
                 lsd.perfect = bool.Parse(level.Attributes.GetNamedItem("perfect").InnerXml);
                 lsd.viewed = bool.Parse(level.Attributes.GetNamedItem("viewed").InnerXml);
-                sm.datasNormal[i] = lsd as LevelSaveData;
+                sm.datasNormal[i] = lsd;
             }
         }
 
@@ -503,7 +501,7 @@ public class DataGame : MonoBehaviour {
                 lsd.locked = bool.Parse(level.Attributes.GetNamedItem("locked").InnerXml);
                 lsd.perfect = bool.Parse(level.Attributes.GetNamedItem("perfect").InnerXml);
                 lsd.viewed = bool.Parse(level.Attributes.GetNamedItem("viewed").InnerXml);
-                sm.datasSurvival[i] = lsd as LevelSaveData;
+                sm.datasSurvival[i] = lsd;
             }
         }
 
@@ -562,10 +560,10 @@ public class DataGame : MonoBehaviour {
                         lsd.locked = bool.Parse(level.Attributes.GetNamedItem("locked").InnerXml);
                         lsd.perfect = bool.Parse(level.Attributes.GetNamedItem("perfect").InnerXml);
                         lsd.viewed = bool.Parse(level.Attributes.GetNamedItem("viewed").InnerXml);
-                        wsd.datas[j] = lsd as LevelSaveData;
+                        wsd.datas[j] = lsd;
                     }
                 }
-                sm.datasChallenge[i] = wsd as WorldSaveData;
+                sm.datasChallenge[i] = wsd;
             }
         }
 

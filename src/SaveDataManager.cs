@@ -241,21 +241,21 @@ public class SaveDataManager {
 	/// locked; without it every level starts locked.
 	/// </summary>
 	public void createLevelSaveData(CommonSaveData[] arr, int index, bool levelOneUnlocked) {
-		LevelSaveData a = new LevelSaveData();
-		a.completed = false;
+		LevelSaveData levelData = new LevelSaveData();
+		levelData.completed = false;
 		if(levelOneUnlocked)
-			a.locked = index>0;
+			levelData.locked = index>0;
 		else
-			a.locked = true;
-		a.scoreDino = 0;
-		a.scoreNaga = 0;
-		a.scoreFly = 0;
-		a.scoreBear = 0;
-		a.scoreHydra = 0;
-		a.viewed = false;
-		a.perfect = false;
+			levelData.locked = true;
+		levelData.scoreDino = 0;
+		levelData.scoreNaga = 0;
+		levelData.scoreFly = 0;
+		levelData.scoreBear = 0;
+		levelData.scoreHydra = 0;
+		levelData.viewed = false;
+		levelData.perfect = false;
 		
-		arr[index] = a;
+		arr[index] = levelData;
 	}
 	
 	/// <summary>
@@ -263,21 +263,21 @@ public class SaveDataManager {
 	/// one.
 	/// </summary>
 	public void createWorldSaveData(CommonSaveData[] arr, int index, int lengthLevelSaveDatas) {
-		WorldSaveData a = new WorldSaveData();
-		a.completed = false;
-		a.locked = true;
-		a.scoreDino = 0;
-		a.scoreNaga = 0;
-		a.scoreFly = 0;
-		a.scoreBear = 0;
-		a.scoreHydra = 0;
-		a.viewed = false;
-		a.datas = new LevelSaveData[lengthLevelSaveDatas];
-		for(int i = 0;i < a.datas.Length;i++) {
-			createLevelSaveData(a.datas, i, false);
+		WorldSaveData worldData = new WorldSaveData();
+		worldData.completed = false;
+		worldData.locked = true;
+		worldData.scoreDino = 0;
+		worldData.scoreNaga = 0;
+		worldData.scoreFly = 0;
+		worldData.scoreBear = 0;
+		worldData.scoreHydra = 0;
+		worldData.viewed = false;
+		worldData.datas = new LevelSaveData[lengthLevelSaveDatas];
+		for(int i = 0;i < worldData.datas.Length;i++) {
+			createLevelSaveData(worldData.datas, i, false);
 		}
 		
-		arr[index] = a;
+		arr[index] = worldData;
 	}
 	
 	public void saveData() {

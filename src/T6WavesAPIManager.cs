@@ -127,13 +127,13 @@ public class T6WavesAPIManager {
     public static void recordEvent(string action, Dictionary<string, string> actionProperties)
     {
         if(!isApiAvailable()) return;
-        string s;
-        s = "";
+        string propertiesLog;
+        propertiesLog = "";
         foreach(KeyValuePair<string,string> pair in actionProperties){
-            s += "k: "+pair.Key+" v: "+pair.Value+"\n";
+            propertiesLog += "k: "+pair.Key+" v: "+pair.Value+"\n";
         }
         Debug.Log("!!!!!!!!!!!!! Record Event with properties: "+action);
-        Debug.Log(s);
+        Debug.Log(propertiesLog);
         swaves.RecordEventWithProperties(action,actionProperties);
     }
 

@@ -34,9 +34,7 @@ public class TDataLoader : MonoBehaviour {
 		
 		save = SaveDataManager.instance();
 		
-		SaveDataManager.ESaveStatus res = save.loadData();
-		
-		switch(res) {
+		switch(save.loadData()) {
 		case SaveDataManager.ESaveStatus.SUCCESSFUL_LOADED:
 			startGame();
 			break;

@@ -40,7 +40,7 @@ public class TIntro : MonoBehaviour{
 	protected tk2dAnimatedSprite glassSprite;
 
 	protected EIntroState state;
-	protected EClickState cState;
+	protected EClickState clickState;
 
 	protected enum EIntroState{
 		WAITING_OPEN_EYES,
@@ -68,7 +68,7 @@ public class TIntro : MonoBehaviour{
 		SoundManager.instance().stopMusic();
 
 		state = EIntroState.DO_NOTHING_BEFORE;
-		cState = EClickState.NO_CLICK;
+		clickState = EClickState.NO_CLICK;
 
 		skipText = GameObject.Find("skipText");
 		frame1 = GameObject.Find ("Frame1");
@@ -247,11 +247,11 @@ public class TIntro : MonoBehaviour{
 		}
 		// Skipping takes two presses: the first bounces the skip text, the second leaves the intro
 		// at once.
-		switch (cState) {
+		switch (clickState) {
 		case EClickState.NO_CLICK:
 			if(wantToSkip ()){
 				textAnimation ();
-				cState = EClickState.ONE_CLICK;
+				clickState = EClickState.ONE_CLICK;
 			}
 			break;
 		case EClickState.ONE_CLICK:

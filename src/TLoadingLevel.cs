@@ -42,9 +42,9 @@ public class TLoadingLevel : MonoBehaviour {
 		{
 			properties = data.levelProperties as LevelProperties;
 			
-			Dictionary<string, string> dict = new Dictionary<string, string>();
-			dict.Add("monster", "" + save.currentCharacter);
-			T6WavesAPIManager.recordEvent ("ON_STAGE_START_" + save.currentMode + "_" + properties.name, dict);
+			Dictionary<string, string> eventProperties = new Dictionary<string, string>();
+			eventProperties.Add("monster", "" + save.currentCharacter);
+			T6WavesAPIManager.recordEvent ("ON_STAGE_START_" + save.currentMode + "_" + properties.name, eventProperties);
 			
 			if(data.levelProperties.name == "Tutorial")
 			{

@@ -36,11 +36,11 @@ public class TLoadingText : MonoBehaviour {
 		return false;
 	}
 	
-	protected void setText(string text)
+	protected void setText(string newText)
 	{
-		if(loadingText != null && loadingText.text != text)
+		if(loadingText != null && loadingText.text != newText)
 		{
-			loadingText.text = text;
+			loadingText.text = newText;
 			loadingText.Commit();
 		}
 	}

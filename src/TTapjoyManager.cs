@@ -35,11 +35,11 @@ public class TTapjoyManager
             return false;
         }
 
-        AndroidJavaClass tapjoyClass = new AndroidJavaClass("com.tapjoy.TapjoyLog");
-        tapjoyClass.CallStatic("enableLogging", new object[] { true });
+        AndroidJavaClass tapjoyLog = new AndroidJavaClass("com.tapjoy.TapjoyLog");
+        tapjoyLog.CallStatic("enableLogging", new object[] { true });
 
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
         tapjoyConnect = new AndroidJavaClass("com.tapjoy.TapjoyConnect");
         tapjoyConnect.CallStatic("requestTapjoyConnect", new object[] { currentActivity, APP_ID, APP_SECRET_KEY });
@@ -157,19 +157,19 @@ public class TTapjoyManager
     {
         if (initialized == true)
         {
-            bool temp;
+            bool received;
             switch (state)
             {
                 case ETapjoyState.QUERY_FEATURED_APP:
-                    temp = tapjoyConnectInstance.Call<bool>("didReceiveFeaturedAppData", new object[] { });
-                    if (temp == true)
+                    received = tapjoyConnectInstance.Call<bool>("didReceiveFeaturedAppData", new object[] { });
+                    if (received == true)
                     {
                         state = ETapjoyState.AVAILABLE;
                     }
                     else
                     {
-                        temp = tapjoyConnectInstance.Call<bool>("didReceiveFeaturedAppDataFail", new object[] { });
-                        if (temp == true)
+                        received = tapjoyConnectInstance.Call<bool>("didReceiveFeaturedAppDataFail", new object[] { });
+                        if (received == true)
                         {
                             Debug.Log("Get Featured App failed");
                             state = ETapjoyState.AVAILABLE;
@@ -177,16 +177,16 @@ public class TTapjoyManager
                     }
                     break;
                 case ETapjoyState.QUERY_TAP_POINTS:
-                    temp = tapjoyConnectInstance.Call<bool>("didReceiveGetTapPointsData", new object[] { });
-                    if (temp == true)
+                    received = tapjoyConnectInstance.Call<bool>("didReceiveGetTapPointsData", new object[] { });
+                    if (received == true)
                     {
                         Debug.Log("Total TapPoints: " + tapjoyConnectInstance.Call<int>("getTapPointsTotal", new object[] { }));
                         state = ETapjoyState.AVAILABLE;
                     }
                     else
                     {
-                        temp = tapjoyConnectInstance.Call<bool>("didReceiveGetTapPointsDataFail", new object[] { });
-                        if (temp == true)
+                        received = tapjoyConnectInstance.Call<bool>("didReceiveGetTapPointsDataFail", new object[] { });
+                        if (received == true)
                         {
                             Debug.Log("Get Tap Points failed");
                             state = ETapjoyState.AVAILABLE;
@@ -194,16 +194,16 @@ public class TTapjoyManager
                     }
                     break;
                 case ETapjoyState.QUERY_SPEND_POINTS:
-                    temp = tapjoyConnectInstance.Call<bool>("didReceiveSpendTapPointsData", new object[] { });
-                    if (temp == true)
+                    received = tapjoyConnectInstance.Call<bool>("didReceiveSpendTapPointsData", new object[] { });
+                    if (received == true)
                     {
                         Debug.Log("Total TapPoints: " + tapjoyConnectInstance.Call<int>("getTapPointsTotal", new object[] { }));
                         state = ETapjoyState.AVAILABLE;
                     }
                     else
                     {
-                        temp = tapjoyConnectInstance.Call<bool>("didReceiveSpendTapPointsDataFail", new object[] { });
-                        if (temp == true)
+                        received = tapjoyConnectInstance.Call<bool>("didReceiveSpendTapPointsDataFail", new object[] { });
+                        if (received == true)
                         {
                             Debug.Log("Spend Points failed");
                             state = ETapjoyState.AVAILABLE;
@@ -211,16 +211,16 @@ public class TTapjoyManager
                     }
                     break;
                 case ETapjoyState.QUERY_AWARDS_POINTS:
-                    temp = tapjoyConnectInstance.Call<bool>("didReceiveAwardTapPointsData", new object[] { });
-                    if (temp == true)
+                    received = tapjoyConnectInstance.Call<bool>("didReceiveAwardTapPointsData", new object[] { });
+                    if (received == true)
                     {
                         Debug.Log("Total TapPoints: " + tapjoyConnectInstance.Call<int>("getTapPointsTotal", new object[] { }));
                         state = ETapjoyState.AVAILABLE;
                     }
                     else
                     {
-                        temp = tapjoyConnectInstance.Call<bool>("didReceiveAwardTapPointsDataFail", new object[] { });
-                        if (temp == true)
+                        received = tapjoyConnectInstance.Call<bool>("didReceiveAwardTapPointsDataFail", new object[] { });
+                        if (received == true)
                         {
                             Debug.Log("Award Points failed");
                             state = ETapjoyState.AVAILABLE;
@@ -228,16 +228,16 @@ public class TTapjoyManager
                     }
                     break;
                 case ETapjoyState.QUERY_DISPLAY_AD:
-                    temp = tapjoyConnectInstance.Call<bool>("didReceiveDisplayAdData", new object[] { });
-                    if (temp == true)
+                    received = tapjoyConnectInstance.Call<bool>("didReceiveDisplayAdData", new object[] { });
+                    if (received == true)
                     {
                         tapjoyConnectInstance.Call("showBannerAd", new object[] { });
                         state = ETapjoyState.AVAILABLE;
                     }
                     else
                     {
-                        temp = tapjoyConnectInstance.Call<bool>("didReceiveDisplayAdDataFail", new object[] { });
-                        if (temp == true)
+                        received = tapjoyConnectInstance.Call<bool>("didReceiveDisplayAdDataFail", new object[] { });
+                        if (received == true)
                         {
                             Debug.Log("Get Display Ad failed");
                             state = ETapjoyState.AVAILABLE;
@@ -253,8 +253,8 @@ public class TTapjoyManager
                     state = ETapjoyState.GET_FREE_POINTS_CHECK;
                     break;
                 case ETapjoyState.GET_FREE_POINTS_CHECK:
-                    temp = tapjoyConnectInstance.Call<bool>("didReceiveGetTapPointsData", new object[] { });
-                    if (temp == true)
+                    received = tapjoyConnectInstance.Call<bool>("didReceiveGetTapPointsData", new object[] { });
+                    if (received == true)
                     {
                         Debug.Log("Total TapPoints: " + tapjoyConnectInstance.Call<int>("getTapPointsTotal", new object[] { }));
                         // A total above zero is recorded and spent in full. Zero goes straight
@@ -276,8 +276,8 @@ public class TTapjoyManager
                     }
                     else
                     {
-                        temp = tapjoyConnectInstance.Call<bool>("didReceiveGetTapPointsDataFail", new object[] { });
-                        if (temp == true)
+                        received = tapjoyConnectInstance.Call<bool>("didReceiveGetTapPointsDataFail", new object[] { });
+                        if (received == true)
                         {
                             Debug.Log("Get Tap Points failed");
                             state = ETapjoyState.AVAILABLE;
@@ -287,8 +287,8 @@ public class TTapjoyManager
                     }
                     break;
                 case ETapjoyState.GET_FREE_POINTS_SPEND:
-                    temp = tapjoyConnectInstance.Call<bool>("didReceiveSpendTapPointsData", new object[] { });
-                    if (temp == true)
+                    received = tapjoyConnectInstance.Call<bool>("didReceiveSpendTapPointsData", new object[] { });
+                    if (received == true)
                     {
                         // dna is credited only after the spend is confirmed, and it is saved at
                         // once. A failed spend credits nothing.
@@ -299,8 +299,8 @@ public class TTapjoyManager
                     }
                     else
                     {
-                        temp = tapjoyConnectInstance.Call<bool>("didReceiveSpendTapPointsDataFail", new object[] { });
-                        if (temp == true)
+                        received = tapjoyConnectInstance.Call<bool>("didReceiveSpendTapPointsDataFail", new object[] { });
+                        if (received == true)
                         {
                             state = ETapjoyState.AVAILABLE;
                         }
